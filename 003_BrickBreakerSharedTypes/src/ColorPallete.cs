@@ -37,7 +37,7 @@ namespace BrickBreakerSharedTypes
         public ColorPallete(ContentManager content, GraphicsDevice graphicsDevice) 
         {
             this.swatch = Drawing2DHelper.CreateRectangleTexture(graphicsDevice, SWATCH_WIDTH, SWATCH_HEIGHT, 0, 0, 0, Color.White, Color.White);
-            this.selectionOutline = Drawing2DHelper.CreateRectangleTexture(graphicsDevice, SWATCH_WIDTH, SWATCH_HEIGHT, 2, 0, 0, Color.TransparentBlack, Color.Magenta);
+            this.selectionOutline = Drawing2DHelper.CreateRectangleTexture(graphicsDevice, SWATCH_WIDTH, SWATCH_HEIGHT, 2, 0, 0, Color.Transparent, Color.Magenta);
             this.font = content.Load<SpriteFont>("Fonts/editor"); //hard-coded font file
             // White is in both the list and the name table, so Draw can run before anything sets
             // SelectedColor.

@@ -169,7 +169,7 @@ namespace BrickBreaker.Audio
                 case BackgroundMusicPreset.None:
                     // None stops looping and fades the current song out over half a second.
                     LoopQueue = false;
-                    FadeOutSong(.5f, 0, FadeOutType.Logistic);
+                    FadeOutSong(.5f, 0, FadeOutType.LinearFadeOut_Stop);
                     break;
                 case BackgroundMusicPreset.Menu:
                     ClearQueuedSongs();
@@ -182,9 +182,9 @@ namespace BrickBreaker.Audio
                     LoopQueue = true;
 
                     if (currentPreset.Equals(BackgroundMusicPreset.None))
-                        FadeOutSong(.5f, 0, FadeOutType.Linear);
+                        FadeOutSong(.5f, 0, FadeOutType.LinearFadeOut_Stop);
                     else    
-                        FadeInSong(0, volume, FadeInType.Logistic);
+                        FadeInSong(0, volume, FadeInType.LinearFadeIn_Begin);
 
                     break;
                 case BackgroundMusicPreset.StandardGameplay:
@@ -198,9 +198,9 @@ namespace BrickBreaker.Audio
                     LoopQueue = true;
 
                     if (currentPreset.Equals(BackgroundMusicPreset.None))
-                        FadeOutSong(.5f, 0, FadeOutType.Linear);
+                        FadeOutSong(.5f, 0, FadeOutType.LinearFadeOut_Stop);
                     else
-                        FadeInSong(0, volume, FadeInType.Logistic);
+                        FadeInSong(0, volume, FadeInType.LinearFadeIn_Begin);
 
                     break;
                 case BackgroundMusicPreset.BonusGameplay:
@@ -214,9 +214,9 @@ namespace BrickBreaker.Audio
                     LoopQueue = true;
 
                     if (currentPreset.Equals(BackgroundMusicPreset.None))
-                        FadeOutSong(.5f, 0, FadeOutType.Linear);
+                        FadeOutSong(.5f, 0, FadeOutType.LinearFadeOut_Stop);
                     else
-                        FadeInSong(0, volume, FadeInType.Logistic);
+                        FadeInSong(0, volume, FadeInType.LinearFadeIn_Begin);
 
                     break;
             }

@@ -10,6 +10,7 @@ using BrickBreaker.Audio;
 using BrickBreaker.Levels;
 using BrickBreaker.Paddles;
 using BrickBreaker.Bricks;
+using BrickBreaker.Powerups;
 
 namespace BrickBreaker.Balls {
 	/// <summary>

@@ -71,8 +71,8 @@ namespace BrickBreaker.Bricks
             string textureStr;
             switch (direction)
             {
-                case OneWayBrickDescription.ArrowDirection.Upward: textureStr = "up_arrow"; break;
-                case OneWayBrickDescription.ArrowDirection.Downward: textureStr = "down_arrow"; break;
+                case OneWayBrickDescription.ArrowDirection.Up: textureStr = "up_arrow"; break;
+                case OneWayBrickDescription.ArrowDirection.Down: textureStr = "down_arrow"; break;
                 case OneWayBrickDescription.ArrowDirection.Left: textureStr = "left_arrow"; break;
                 case OneWayBrickDescription.ArrowDirection.Right: textureStr = "right_arrow"; break;
                 default: throw new Exception("direction");
@@ -150,11 +150,11 @@ namespace BrickBreaker.Bricks
                 case OneWayBrickDescription.ArrowDirection.Right:
                     if (ball.Actor.Velocity.X > 0) { overlappingBalls.Add(ball); return false; }
                     break;
-                case OneWayBrickDescription.ArrowDirection.Upward:
+                case OneWayBrickDescription.ArrowDirection.Up:
                     // Screen y grows downward, so upward travel means negative y velocity.
                     if (ball.Actor.Velocity.Y < 0) { overlappingBalls.Add(ball); return false; }
                     break;
-                case OneWayBrickDescription.ArrowDirection.Downward:
+                case OneWayBrickDescription.ArrowDirection.Down:
                     if (ball.Actor.Velocity.Y > 0) { overlappingBalls.Add(ball); return false; }
                     break;
                 default:

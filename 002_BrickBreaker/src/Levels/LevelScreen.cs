@@ -6,25 +6,19 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using ScreenSystem.Gestures;
 using AudioSystem;
 using BrickBreaker.Storage;
 using BrickBreaker.Bricks;
 using BrickBreaker.Physics;
-using BrickBreaker.Elements;
 using BrickBreaker.Menu;
 using BrickBreaker.Balls;
 using BrickBreaker.Powerups;
 using Toolbox;
 using BrickBreaker.Paddles;
-using BrickBreaker.Elements.Backgrounds;
-using BrickBreaker.Elements.Explosions;
 using BrickBreakerSharedTypes;
-using BrickBreaker.Missiles;
 
 using ProjectMercury.Emitters;
 using ProjectMercury;
-using ProjectMercury.Particles;
 #endregion
 
 namespace BrickBreaker.Levels
@@ -344,7 +338,7 @@ namespace BrickBreaker.Levels
                 spriteBatch.Draw(StartSplash,
                     new Vector2(540, ScreenManager.ScreenCenter.Y),
                     null,
-                    Color.Lerp(Color.TransparentWhite, Color.White,
+                    Color.Lerp(Color.Transparent, Color.White,
                         (2 - seconds) / 0.5f),
                     0.0f,
                     new Vector2(StartSplash.Width / 2, StartSplash.Height / 2),
@@ -382,7 +376,7 @@ namespace BrickBreaker.Levels
 
                 AudioService.FadeInSong(1.0f,
                     StorageService.MusicVolume / 10f,
-                    FadeInType.Slow);
+                    FadeInType.LinearFadeIn_ContinuePlay);
                 AudioService.ResumeAllSounds();
             }
         }
@@ -399,7 +393,7 @@ namespace BrickBreaker.Levels
 
                 AudioService.FadeOutSong(1.0f,
                     0.5f * StorageService.MusicVolume / 10f,
-                    FadeOutType.Slow);
+                    FadeOutType.LinearFadeOut_ContinuePlay);
                 AudioService.PauseAllSounds();
                 AudioService.PlayMenuAcceptSound();
                 ScreenManager.AddScreen(new PauseScreen(this), pausingPlayer);
@@ -554,22 +548,22 @@ namespace BrickBreaker.Levels
                     case BallPowerupDescription.BallPowerupType.Split:
                         b = new SplitBallPowerup(TimeSpan.FromSeconds(descr.Lifetime), this);
                         break;
-                    case BallPowerupDescription.BallPowerupType.Points20:
+                    case BallPowerupDescription.BallPowerupType.TwentyPoint:
                         b = new PointsBallPowerup(PointsBallPowerup.PointValues.Twenty, TimeSpan.FromSeconds(descr.Lifetime), this);
                         break;
-                    case BallPowerupDescription.BallPowerupType.Points50:
+                    case BallPowerupDescription.BallPowerupType.FiftyPoint:
                         b = new PointsBallPowerup(PointsBallPowerup.PointValues.Fifty, TimeSpan.FromSeconds(descr.Lifetime), this);
                         break;
-                    case BallPowerupDescription.BallPowerupType.Points100:
+                    case BallPowerupDescription.BallPowerupType.OneHundredPoint:
                         b = new PointsBallPowerup(PointsBallPowerup.PointValues.OneHundred, TimeSpan.FromSeconds(descr.Lifetime), this);
                         break;
-                    case BallPowerupDescription.BallPowerupType.Points200:
+                    case BallPowerupDescription.BallPowerupType.TwoHundredPoint:
                         b = new PointsBallPowerup(PointsBallPowerup.PointValues.TwoHundred, TimeSpan.FromSeconds(descr.Lifetime), this);
                         break;
-                    case BallPowerupDescription.BallPowerupType.Points500:
+                    case BallPowerupDescription.BallPowerupType.FiveHundredPoint:
                         b = new PointsBallPowerup(PointsBallPowerup.PointValues.FiveHundred, TimeSpan.FromSeconds(descr.Lifetime), this);
                         break;
-                    case BallPowerupDescription.BallPowerupType.Points1000:
+                    case BallPowerupDescription.BallPowerupType.OneThousandPoint:
                         b = new PointsBallPowerup(PointsBallPowerup.PointValues.OneThousand, TimeSpan.FromSeconds(descr.Lifetime), this);
                         break;
 

@@ -23,13 +23,23 @@ namespace BrickBreaker.Menu {
 
 		#region Scene Elements
 		private Texture2D image;
+		private string headerText;
+		private string imageAsset;
 		#endregion
 
 		#region Init / Load
 		/// <summary>
 		/// Constructor.
 		/// </summary>
-		public ControlsScreen() {
+		public ControlsScreen() : this("Controls", "Menu/controls") {
+		}
+
+		/// <summary>
+		/// A screen of the same layout showing another header and image.
+		/// </summary>
+		protected ControlsScreen(string headerText, string imageAsset) {
+			this.headerText = headerText;
+			this.imageAsset = imageAsset;
 			// Zero transition times make this popup show and hide at once.
 			this.TransitionOffTime = TimeSpan.Zero;
 			this.TransitionOnTime = TimeSpan.Zero;
@@ -46,7 +56,7 @@ namespace BrickBreaker.Menu {
 				ScreenManager.Content.Load<Texture2D>("Menu/small_menu_background");
 
 			// OVERLAY
-			this.header = new Header("Controls", H1Font, Color.White);
+			this.header = new Header(this.headerText, H1Font, Color.White);
 			this.back = new IconPrompt(
 				ScreenManager.Content.Load<Texture2D>("Menu/buttons_b"),
 				"Back",
@@ -54,7 +64,7 @@ namespace BrickBreaker.Menu {
 				Color.White);
 
 			// SCENE ELEMENTS
-			this.image = ScreenManager.Content.Load<Texture2D>("Menu/controls");
+			this.image = ScreenManager.Content.Load<Texture2D>(this.imageAsset);
 		}
 		#endregion
 

@@ -75,11 +75,11 @@ namespace BrickBreaker.Menu
             // gives half opacity.
             if (progress < 0.2f)
             {
-                return Color.Lerp(Color.TransparentWhite, Color.White, 5.0f * progress);
+                return Color.Lerp(Color.Transparent, Color.White, 5.0f * progress);
             }
             else if (progress > 0.8f)
             {
-                return Color.Lerp(Color.White, Color.TransparentWhite, 1.0f - 5.0f * (1.0f - progress));
+                return Color.Lerp(Color.White, Color.Transparent, 1.0f - 5.0f * (1.0f - progress));
             }
             else
             {

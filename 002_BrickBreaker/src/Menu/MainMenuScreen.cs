@@ -166,7 +166,7 @@ namespace BrickBreaker.Menu
             spriteBatch.Draw(title, new Vector2(400, 120), Color.White);
 
             // Draw the entry list.
-            Vector2 entryListOffset = ScreenState == ScreenState.TransitionOn ? TransitionPosition :
+            float entryListOffset = ScreenState == ScreenState.TransitionOn ? TransitionPosition :
                 -TransitionPosition;
             entryList.Draw(
                 entryListOffset,

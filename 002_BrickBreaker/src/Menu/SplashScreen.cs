@@ -97,7 +97,7 @@ namespace BrickBreaker.Menu
             start = new IconPrompt(ScreenManager.Content.Load<Texture2D>("Menu/buttons_a"), "Start", promptFont, Color.White);
 
             AudioService.FadeOutAllSounds(0f);
-            AudioService.FadeOutSong(0f, 0f, FadeOutType.Immediate);
+            AudioService.FadeOutSong(0f, 0f, FadeOutType.LinearFadeOut_Stop);
             AudioService.PlayBackgroundMusic(BrickBreakerAudioManager.BackgroundMusicPreset.None, StorageService.MusicVolume / 10f, false);
 
             // Starts with no user loaded, so a return to the title screen never keeps the previous

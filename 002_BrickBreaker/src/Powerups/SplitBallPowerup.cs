@@ -3,7 +3,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using AudioSystem;
 using BrickBreaker.Balls;
-using BrickBreaker.Collectables;
 using BrickBreaker.Levels;
 
 namespace BrickBreaker.Powerups

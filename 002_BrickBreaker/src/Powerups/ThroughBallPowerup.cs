@@ -8,7 +8,6 @@ using AudioSystem;
 using BrickBreaker.Balls;
 using BrickBreaker.Bricks;
 using BrickBreaker.Levels;
-using BrickBreaker.Elements;
 #endregion
 
 namespace BrickBreaker.Powerups

@@ -1,0 +1,67 @@
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
+
+using BrickBreaker.Levels;
+using BrickBreaker.Paddles;
+
+namespace BrickBreaker.Powerups
+{
+    /// <summary>
+    /// A paddle powerup that grows the size of the paddle.
+    /// </summary>
+    public class GrowPaddlePowerup : PaddlePowerup
+    {
+        #region Fields
+
+        /// <summary>
+        /// The image used for this powerup.
+        /// </summary>
+        private Texture2D texture;
+
+        #endregion
+
+        #region Properties
+
+        /// <summary>
+        /// The image used for this powerup.
+        /// </summary>
+        protected override Texture2D Texture
+        {
+            get { return texture; }
+        }
+
+        #endregion
+
+
+        #region Constructors
+
+        /// <summary>
+        /// Constructs a new grow paddle powerup.
+        /// </summary>
+        /// <param name="levelScreen">
+        /// The level screen where the powerup was picked up.
+        /// </param>
+        public GrowPaddlePowerup(LevelScreen levelScreen) : base(levelScreen)
+        {
+            texture = levelScreen.ContentManager.Load<Texture2D>("Powerups/grow_paddle");
+        }
+
+        #endregion
+
+
+        #region Methods
+
+        /// <summary>
+        /// Applies the powerup's result to the given paddle.
+        /// </summary>
+        /// <param name="paddle">The paddle to apply the powerup effect to.</param>
+        public override void Apply(Paddle paddle)
+        {
+            // Each pickup raises SizeFactor by exactly one. Any upper bound is left to Paddle.
+            paddle.SizeFactor += 1;
+            LevelScreen.AudioService.PlaySound("paddle_grow_pickup");
+        }
+
+        #endregion
+    }
+}

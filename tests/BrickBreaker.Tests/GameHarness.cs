@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -7,7 +8,11 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using ScreenSystem;
 using BrickBreaker;
+using BrickBreaker.Balls;
+using BrickBreaker.Bricks;
+using BrickBreaker.Levels;
 using BrickBreaker.Menu;
+using BrickBreaker.Paddles;
 using BrickBreaker.Storage;
 using Xunit;
 
@@ -34,26 +39,53 @@ namespace BrickBreaker.Tests
     }
 
     /// <summary>
-    /// Starts a game with its storage in a fresh temporary folder, steps it, and hands key and
-    /// button presses to the screen the ScreenManager gives input to: the top active one.
+    /// Puts the game back to its start, with its storage in a fresh temporary folder, steps it,
+    /// and hands key and button presses to the screen the ScreenManager gives input to: the top
+    /// active one. One game serves every test, as MonoGame's audio does not start again for a
+    /// second game in the same process.
     /// </summary>
     public sealed class GameHarness : IDisposable
     {
         public const double Frame = 1 / 60.0;
 
-        public readonly TestGame Game;
-        public readonly ScreenManager Screens;
+        private static TestGame game;
+        private static ScreenManager screens;
+        private static TimeSpan total = TimeSpan.Zero;
+
         public readonly string StorageFolder;
-        private TimeSpan total = TimeSpan.Zero;
+        private SplashScreen splash;
 
         public GameHarness()
         {
-            Directory.SetCurrentDirectory(AppContext.BaseDirectory);
             StorageFolder = Path.Combine(Path.GetTempPath(), "brickbreaker-test-" + Guid.NewGuid().ToString("N"));
             Environment.SetEnvironmentVariable("BRICKBREAKER_STORAGE_DIR", StorageFolder);
-            Game = new TestGame();
-            Game.RunOneFrame();
-            Screens = Game.Components.OfType<ScreenManager>().Single();
+            if (game == null)
+            {
+                Directory.SetCurrentDirectory(AppContext.BaseDirectory);
+                game = new TestGame();
+                game.RunOneFrame();
+                screens = game.Components.OfType<ScreenManager>().Single();
+            }
+            else
+            {
+                // The same startup sequence as the game's own.
+                foreach (GameScreen screen in screens.GetScreens())
+                    screens.RemoveScreen(screen);
+                screens.AddScreen(new BackgroundScreen(), null);
+                screens.AddScreen(new SplashScreen(), null);
+                screens.AddScreen(new LogoScreen(), null);
+            }
+            splash = Find<SplashScreen>();
+        }
+
+        public TestGame Game
+        {
+            get { return game; }
+        }
+
+        public ScreenManager Screens
+        {
+            get { return screens; }
         }
 
         public IStorageService Storage
@@ -126,8 +158,10 @@ namespace BrickBreaker.Tests
 
         private void Hand(InputState input)
         {
-            GameScreen screen = Screens.GetScreens().Reverse().First(s =>
+            GameScreen screen = Screens.GetScreens().Reverse().FirstOrDefault(s =>
                 s.ScreenState == ScreenState.TransitionOn || s.ScreenState == ScreenState.Active);
+            Assert.True(screen != null, "no active screen in " + string.Join(", ",
+                Screens.GetScreens().Select(s => s.GetType().Name + ":" + s.ScreenState)));
             screen.HandleInput(input, new GameTime(total, TimeSpan.FromSeconds(Frame)));
             Run(Frame);
         }
@@ -138,10 +172,54 @@ namespace BrickBreaker.Tests
         public void StartToMainMenu()
         {
             Run(12.2, 0.1);
-            SplashScreen splash = Find<SplashScreen>();
-            RunUntil(() => Private<bool>(splash, "preloadFinished"));
+            RunUntil(() => Top is SplashScreen && Top.ScreenState == ScreenState.Active);
+            WaitForPreload();
             Press(Keys.Enter);
             RunUntil(() => Top is MainMenuScreen);
+        }
+
+        /// <summary>
+        /// Opens a level over the background alone, for player One.
+        /// </summary>
+        public T OpenLevel<T>(T level) where T : LevelScreen
+        {
+            Open(level);
+            return level;
+        }
+
+        /// <summary>
+        /// Puts the screen over the background alone, for player One.
+        /// </summary>
+        public void Open(GameScreen screen)
+        {
+            foreach (GameScreen old in Screens.GetScreens().Skip(1))
+                Screens.RemoveScreen(old);
+            Screens.AddScreen(screen, PlayerIndex.One);
+            Run(Frame);
+        }
+
+        /// <summary>
+        /// Waits for the title screen's loading thread, which must end before the game does.
+        /// </summary>
+        public void WaitForPreload()
+        {
+            RunUntil(() => Private<bool>(splash, "preloadFinished") &&
+                Screens.GetScreens().OfType<SplashScreen>().All(s => Private<bool>(s, "preloadFinished")));
+        }
+
+        public static List<Ball> Balls(LevelScreen level)
+        {
+            return Private<List<Ball>>(level.BallManager, "balls");
+        }
+
+        public static List<Brick> Bricks(LevelScreen level)
+        {
+            return Private<Brick[,]>(level.BrickManager, "brickField").Cast<Brick>().Where(b => b != null).ToList();
+        }
+
+        public static Paddle Paddle(LevelScreen level)
+        {
+            return Private<Paddle>(level, "paddle");
         }
 
         public static T Private<T>(object target, string field)
@@ -157,7 +235,8 @@ namespace BrickBreaker.Tests
 
         public void Dispose()
         {
-            Game.Dispose();
+            WaitForPreload();
+            Storage.ClearUser();
             if (Directory.Exists(StorageFolder))
                 Directory.Delete(StorageFolder, true);
         }

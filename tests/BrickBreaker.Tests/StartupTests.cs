@@ -25,5 +25,26 @@ namespace BrickBreaker.Tests
                 Assert.Equal(54, BrickBreakerGame.StandardLevelIDs.Count + BrickBreakerGame.BonusLevelIDs.Count);
             }
         }
+
+        [Fact]
+        public void EveryLevelBuildsWithSomethingToClear()
+        {
+            using (GameHarness h = new GameHarness())
+            {
+                h.StartToMainMenu();
+                for (int i = 0; i < BrickBreakerGame.StandardLevelIDs.Count; i++)
+                {
+                    LevelScreen level = h.OpenLevel(new StandardSoloLevelScreen(
+                        BrickBreakerGame.StandardLevelIDs[i], BrickBreakerGame.StandardLevelTitles[i]));
+                    Assert.True(level.BrickManager.ScoringBrickCnt > 0, level.Title);
+                }
+                for (int i = 0; i < BrickBreakerGame.BonusLevelIDs.Count; i++)
+                {
+                    LevelScreen level = h.OpenLevel(new BonusSoloLevelScreen(
+                        BrickBreakerGame.BonusLevelIDs[i], BrickBreakerGame.BonusLevelTitles[i]));
+                    Assert.True(level.PowerupManager.PointPowerupsInPlay > 0, level.Title);
+                }
+            }
+        }
     }
 }

@@ -27,7 +27,7 @@ namespace BrickBreaker.Menu
                 Variation = new Vector3(0.4f, 0.4f, 0.4f),
             };
             ReleaseQuantity = 150;
-            ReleaseScale = new VariableFloat { Value = 5.0f, Variation = 2.0f };
+            ReleaseScale = new VariableFloat { Value = 8.0f, Variation = 3.0f };
             ReleaseSpeed = new VariableFloat { Value = 120.0f, Variation = 60.0f };
             Term = 1.2f;
 

@@ -79,14 +79,6 @@ namespace ScreenSystem
         }
 
         /// <summary>
-        /// True once ExitScreen has started a transition off; the screen is removed when it ends.
-        /// </summary>
-        public bool IsExiting
-        {
-            get { return isExiting; }
-        }
-
-        /// <summary>
         /// The player whose input this screen reads, or null for any player.
         /// </summary>
         public PlayerIndex? ControllingPlayer

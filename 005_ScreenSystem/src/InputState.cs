@@ -1,3 +1,4 @@
+using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 
@@ -73,16 +74,8 @@ namespace ScreenSystem
         /// </summary>
         public bool IsNewKeyPress(Keys key, PlayerIndex? controllingPlayer, out PlayerIndex playerIndex)
         {
-            if (controllingPlayer.HasValue)
-            {
-                playerIndex = controllingPlayer.Value;
-                int i = (int)playerIndex;
-                return CurrentKeyboardStates[i].IsKeyDown(key) && LastKeyboardStates[i].IsKeyUp(key);
-            }
-            return IsNewKeyPress(key, PlayerIndex.One, out playerIndex) ||
-                IsNewKeyPress(key, PlayerIndex.Two, out playerIndex) ||
-                IsNewKeyPress(key, PlayerIndex.Three, out playerIndex) ||
-                IsNewKeyPress(key, PlayerIndex.Four, out playerIndex);
+            return IsTrueForPlayer(controllingPlayer, out playerIndex,
+                i => CurrentKeyboardStates[i].IsKeyDown(key) && LastKeyboardStates[i].IsKeyUp(key));
         }
 
         /// <summary>
@@ -90,16 +83,8 @@ namespace ScreenSystem
         /// </summary>
         public bool IsNewButtonPress(Buttons button, PlayerIndex? controllingPlayer, out PlayerIndex playerIndex)
         {
-            if (controllingPlayer.HasValue)
-            {
-                playerIndex = controllingPlayer.Value;
-                int i = (int)playerIndex;
-                return CurrentGamePadStates[i].IsButtonDown(button) && LastGamePadStates[i].IsButtonUp(button);
-            }
-            return IsNewButtonPress(button, PlayerIndex.One, out playerIndex) ||
-                IsNewButtonPress(button, PlayerIndex.Two, out playerIndex) ||
-                IsNewButtonPress(button, PlayerIndex.Three, out playerIndex) ||
-                IsNewButtonPress(button, PlayerIndex.Four, out playerIndex);
+            return IsTrueForPlayer(controllingPlayer, out playerIndex,
+                i => CurrentGamePadStates[i].IsButtonDown(button) && LastGamePadStates[i].IsButtonUp(button));
         }
 
         /// <summary>
@@ -107,15 +92,7 @@ namespace ScreenSystem
         /// </summary>
         public bool IsKeyHeld(Keys key, PlayerIndex? controllingPlayer, out PlayerIndex playerIndex)
         {
-            if (controllingPlayer.HasValue)
-            {
-                playerIndex = controllingPlayer.Value;
-                return CurrentKeyboardStates[(int)playerIndex].IsKeyDown(key);
-            }
-            return IsKeyHeld(key, PlayerIndex.One, out playerIndex) ||
-                IsKeyHeld(key, PlayerIndex.Two, out playerIndex) ||
-                IsKeyHeld(key, PlayerIndex.Three, out playerIndex) ||
-                IsKeyHeld(key, PlayerIndex.Four, out playerIndex);
+            return IsTrueForPlayer(controllingPlayer, out playerIndex, i => CurrentKeyboardStates[i].IsKeyDown(key));
         }
 
         /// <summary>
@@ -123,15 +100,29 @@ namespace ScreenSystem
         /// </summary>
         public bool IsButtonHeld(Buttons button, PlayerIndex? controllingPlayer, out PlayerIndex playerIndex)
         {
+            return IsTrueForPlayer(controllingPlayer, out playerIndex, i => CurrentGamePadStates[i].IsButtonDown(button));
+        }
+
+        /// <summary>
+        /// Tests the controlling player, or with none each player in turn, handing back the player
+        /// tested last: the first for whom the test holds.
+        /// </summary>
+        private static bool IsTrueForPlayer(PlayerIndex? controllingPlayer, out PlayerIndex playerIndex,
+            Func<int, bool> test)
+        {
             if (controllingPlayer.HasValue)
             {
                 playerIndex = controllingPlayer.Value;
-                return CurrentGamePadStates[(int)playerIndex].IsButtonDown(button);
+                return test((int)playerIndex);
             }
-            return IsButtonHeld(button, PlayerIndex.One, out playerIndex) ||
-                IsButtonHeld(button, PlayerIndex.Two, out playerIndex) ||
-                IsButtonHeld(button, PlayerIndex.Three, out playerIndex) ||
-                IsButtonHeld(button, PlayerIndex.Four, out playerIndex);
+            playerIndex = PlayerIndex.One;
+            for (int i = 0; i < MaxInputs; i++)
+            {
+                playerIndex = (PlayerIndex)i;
+                if (test(i))
+                    return true;
+            }
+            return false;
         }
 
         #endregion

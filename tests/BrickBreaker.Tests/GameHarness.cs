@@ -136,26 +136,6 @@ namespace BrickBreaker.Tests
             Hand(input);
         }
 
-        public void Press(Buttons button)
-        {
-            InputState input = new InputState();
-            input.CurrentGamePadStates[0] = new GamePadState(new GamePadThumbSticks(), new GamePadTriggers(),
-                new GamePadButtons(button), new GamePadDPad());
-            Hand(input);
-        }
-
-        /// <summary>
-        /// Holds the keys for the given time, handing the input to the top active screen each frame.
-        /// </summary>
-        public void Hold(double seconds, params Keys[] keys)
-        {
-            InputState input = new InputState();
-            input.CurrentKeyboardStates[0] = new KeyboardState(keys);
-            input.LastKeyboardStates[0] = new KeyboardState(keys);
-            for (double t = 0; t < seconds; t += Frame)
-                Hand(input);
-        }
-
         private void Hand(InputState input)
         {
             GameScreen screen = Screens.GetScreens().Reverse().FirstOrDefault(s =>

@@ -1,8 +1,9 @@
 // Stand-in for XNA 3.1's Microsoft.Xna.Framework.GamerServices, which MonoGame lacks. Sign-in and
 // the marketplace are services that are not rebuilt: one local profile signs in, the storage
-// selector hands back the one folder device, and nothing is ever purchased, so the game stays a
-// trial.
+// selector hands back the one folder device (or none when its folder cannot be made), and nothing
+// is ever purchased, so the game stays a trial.
 using System;
+using System.IO;
 using System.Threading;
 using Microsoft.Xna.Framework.Storage;
 
@@ -56,14 +57,23 @@ namespace Microsoft.Xna.Framework.GamerServices
         }
 
         /// <summary>
-        /// Selects the one storage device; the callback runs on another thread, as in XNA.
+        /// Selects the one storage device, or none when its folder cannot be made, as when no
+        /// device is chosen; the callback runs on another thread, as in XNA.
         /// </summary>
         public static IAsyncResult BeginShowStorageDeviceSelector(AsyncCallback callback, object state)
         {
             StorageDeviceSelectorResult result = new StorageDeviceSelectorResult(state);
             ThreadPool.QueueUserWorkItem(delegate
             {
-                result.Complete(new StorageDevice());
+                StorageDevice device = null;
+                try
+                {
+                    device = new StorageDevice();
+                }
+                catch (Exception e) when (e is IOException || e is UnauthorizedAccessException)
+                {
+                }
+                result.Complete(device);
                 if (callback != null)
                     callback(result);
             });

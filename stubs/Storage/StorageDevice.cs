@@ -56,7 +56,6 @@ namespace Microsoft.Xna.Framework.Storage
     public class StorageContainer : IDisposable
     {
         private string path;
-        private bool isDisposed;
 
         internal StorageContainer(string path)
         {
@@ -69,20 +68,14 @@ namespace Microsoft.Xna.Framework.Storage
         /// </summary>
         public string Path
         {
-            get
-            {
-                if (isDisposed)
-                    throw new ObjectDisposedException("StorageContainer");
-                return path;
-            }
+            get { return path; }
         }
 
         /// <summary>
-        /// Closes the container.
+        /// Closes the container; its folder holds nothing open.
         /// </summary>
         public void Dispose()
         {
-            isDisposed = true;
         }
     }
 }

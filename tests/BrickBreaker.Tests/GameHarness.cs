@@ -149,12 +149,20 @@ namespace BrickBreaker.Tests
         /// <summary>
         /// Passes the logos, waits for the title screen's preload and presses Start.
         /// </summary>
-        public void StartToMainMenu()
+        public void PressStart()
         {
             Run(12.2, 0.1);
             RunUntil(() => Top is SplashScreen && Top.ScreenState == ScreenState.Active);
             WaitForPreload();
             Press(Keys.Enter);
+        }
+
+        /// <summary>
+        /// Presses Start and waits for the main menu.
+        /// </summary>
+        public void StartToMainMenu()
+        {
+            PressStart();
             RunUntil(() => Top is MainMenuScreen);
         }
 

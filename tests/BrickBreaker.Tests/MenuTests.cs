@@ -1,9 +1,11 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
+using Microsoft.Xna.Framework.Storage;
 using BrickBreaker.Levels;
 using BrickBreaker.Menu;
 using BrickBreaker.Storage;
@@ -25,6 +27,21 @@ namespace BrickBreaker.Tests
                 Assert.Equal(8, h.Storage.MusicVolume);
                 Assert.Equal(1, h.Storage.UnlockedLevelCount);
                 Assert.Null(h.Storage.Savegame);
+            }
+        }
+
+        [Fact]
+        public void StartWithAStorageFolderThatCannotBeMadeAsksForAStorageDevice()
+        {
+            using (GameHarness h = new GameHarness())
+            {
+                // The storage setting names a folder under a regular file.
+                Directory.CreateDirectory(h.StorageFolder);
+                File.WriteAllText(Path.Combine(h.StorageFolder, "file"), "");
+                Environment.SetEnvironmentVariable(StorageDevice.FolderSetting, Path.Combine(h.StorageFolder, "file", "storage"));
+                h.PressStart();
+                h.RunUntil(() => h.Top is DialogBox);
+                Assert.Equal("Storage Device Required!", GameHarness.Private<string>(h.Top, "title"));
             }
         }
 

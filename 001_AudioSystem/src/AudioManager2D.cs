@@ -102,9 +102,12 @@ namespace AudioSystem
 
         public void UnloadContent()
         {
-            // Unloading disposes every loaded asset, but the name dictionaries keep their entries,
-            // so a later play or enqueue of those names refers to disposed content.
+            // Unloading disposes every loaded asset, so the names and the queued songs go with
+            // them, and the same names can be loaded again.
             content.Unload();
+            sounds.Clear();
+            songs.Clear();
+            queue.Clear();
         }
 
         public void PlaySound(string name)
@@ -184,6 +187,8 @@ namespace AudioSystem
                     if (queue.Count > 0)
                     {
                         musicStopped = false;
+                        // A new song is not paused, even after a fade out that paused the last one.
+                        musicPaused = false;
                         // The track starts before the fade is built, so the fade reads the volume
                         // in effect when playback begins.
                         PlayNextQueuedTrack();
@@ -306,6 +311,9 @@ namespace AudioSystem
                                 MediaPlayer.Pause();
                                 break;
                             case FadeOutType.LinearFadeOut_PlayNextTrack:
+                                // The next song starts now, not when the stopped one would have
+                                // ended.
+                                currentSongTimeleft = TimeSpan.Zero;
                                 playNextQueuedSong = true;
                                 MediaPlayer.Stop();
                                 break;

@@ -38,6 +38,21 @@ namespace BrickBreaker.Tests
                 h.Run(0.6);
                 Assert.Equal(0.2f, MediaPlayer.Volume, 3);
 
+                // A fade to the next track starts it as the fade ends; a song begun after a fade
+                // that paused the last one moves the queue on when its time is up.
+                audio.PlayBackgroundMusic(BrickBreakerAudioManager.BackgroundMusicPreset.StandardGameplay, 0.8f, false);
+                audio.FadeOutSong(0.2f, 0f, FadeOutType.LinearFadeOut_PlayNextTrack);
+                h.Run(0.3);
+                Assert.Contains("stargazer", MediaPlayer.Queue.ActiveSong.Name);
+                audio.FadeOutSong(0.1f, 0f, FadeOutType.LinearFadeOut_Pause);
+                h.Run(0.2);
+                Assert.Equal(MediaState.Paused, MediaPlayer.State);
+                audio.FadeInSong(0, 0.8f, FadeInType.LinearFadeIn_Begin);
+                h.Run(0.1);
+                Assert.Contains("walkoffame", MediaPlayer.Queue.ActiveSong.Name);
+                h.Run(MediaPlayer.Queue.ActiveSong.Duration.TotalSeconds + 0.2, 0.1);
+                Assert.Contains("echos", MediaPlayer.Queue.ActiveSong.Name);
+
                 audio.PlayBackgroundMusic(BrickBreakerAudioManager.BackgroundMusicPreset.None, 0.8f, false);
                 h.Run(0.6);
                 Assert.Equal(MediaState.Stopped, MediaPlayer.State);

@@ -4,6 +4,7 @@ using System.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
+using Microsoft.Xna.Framework.Media;
 using Microsoft.Xna.Framework.Storage;
 using AudioSystem;
 using ScreenSystem;
@@ -175,6 +176,16 @@ namespace BrickBreaker.Tests
                 Assert.Throws<Exception>(() => audio.PlaySound("no_such_sound"));
                 Assert.Throws<Exception>(() => audio.EnqueueSong("no_such_song"));
                 Assert.Throws<InvalidOperationException>(() => audio.LoadSound("wall_hit", "Sounds/wall_hit"));
+
+                // Unloading forgets the names, so they can be loaded and played again.
+                float musicVolume = MediaPlayer.Volume;
+                AudioManager2D own = new AudioManager2D(h.Game);
+                MediaPlayer.Volume = musicVolume;
+                own.LoadSound("hit", "Sounds/wall_hit");
+                own.UnloadContent();
+                Assert.Throws<Exception>(() => own.PlaySound("hit"));
+                own.LoadSound("hit", "Sounds/wall_hit");
+                own.PlaySound("hit");
             }
         }
     }

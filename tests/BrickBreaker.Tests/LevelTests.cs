@@ -6,6 +6,7 @@ using BrickBreaker.Bricks;
 using BrickBreaker.Levels;
 using BrickBreaker.Menu;
 using BrickBreaker.Paddles;
+using BrickBreaker.Physics;
 using BrickBreaker.Powerups;
 using BrickBreaker.Storage;
 using Xunit;
@@ -134,6 +135,9 @@ namespace BrickBreaker.Tests
                 };
                 catchWithPaddle(new GrowPaddlePowerup(level));
                 Assert.Equal(5, paddle.SizeFactor);
+                // The side segments stand 4 inside the new ends.
+                Assert.Equal(paddle.Position.X - 0.5f * paddle.Span + 4, GameHarness.Private<LineSegment>(paddle, "leftSideActor").Position.X, 3);
+                Assert.Equal(paddle.Position.X + 0.5f * paddle.Span - 4, GameHarness.Private<LineSegment>(paddle, "rightSideActor").Position.X, 3);
                 catchWithPaddle(new ShrinkPaddlePowerup(level));
                 Assert.Equal(4, paddle.SizeFactor);
                 catchWithPaddle(new CatchPaddlePowerup(level));

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
@@ -42,6 +43,15 @@ namespace BrickBreaker.Tests
                 h.PressStart();
                 h.RunUntil(() => h.Top is DialogBox);
                 Assert.Equal("Storage Device Required!", GameHarness.Private<string>(h.Top, "title"));
+
+                // Cancel and Start again: the title screen watches for a sign-out once, not twice.
+                SplashScreen splash = h.Find<SplashScreen>();
+                h.Press(Keys.Escape);
+                h.Run(0.5);
+                h.Press(Keys.Enter);
+                h.RunUntil(() => h.Top is DialogBox);
+                Delegate signedOut = (Delegate)typeof(SignedInGamer).GetField("SignedOut", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+                Assert.Single(signedOut.GetInvocationList(), d => d.Target == splash);
             }
         }
 

@@ -32,6 +32,17 @@ namespace BrickBreaker.Tests
             Assert.Equal(new Vector2(0, -100), onBox.Velocity);
             Assert.Equal(-18, onBox.Position.Y, 3);
 
+            // A centre sunk 3 past the box's top edge, or deeper than the radius, leaves upward.
+            foreach (float depth in new[] { 3f, 9f })
+            {
+                Circle inBox = new Circle(new Vector2(200, depth - 10), 8) { Velocity = new Vector2(0, 100) };
+                simulator.AddCircle(inBox, false);
+                simulator.Simulate(Seconds(0));
+                Assert.Equal(new Vector2(0, -100), inBox.Velocity);
+                Assert.Equal(-18, inBox.Position.Y, 3);
+                simulator.RemoveCircle(inBox);
+            }
+
             // Sunk 3 into the floor and 1 into the wall: only the floor bounces it.
             PhysicsSimulator corner = new PhysicsSimulator();
             corner.AddSegment(new LineSegment(new Vector2(0, 5), new Vector2(50, 0)));

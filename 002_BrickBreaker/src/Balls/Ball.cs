@@ -243,11 +243,11 @@ namespace BrickBreaker.Balls {
 					Vector2 position = Vector2.Lerp(previousPosition.Value, currentPosition, x);
 
 					if (this.isFireBall) {
-						this.fireBallSparkEmitter.Trigger(this.actor.Position);
+						this.fireBallSparkEmitter.Trigger(position);
 					}
 
 					if (this.isThroughBall && !this.levelScreen.IsBallAttached(this)) {
-						this.throughBallTrailEmitter.Trigger(this.actor.Position);
+						this.throughBallTrailEmitter.Trigger(position);
 					}
 				}
 				timeLeftOver = time;
@@ -371,7 +371,7 @@ namespace BrickBreaker.Balls {
 
 			if (b != null) {
 				// If there's a box involved, see if it's a brick
-				Brick brick = levelScreen.BrickManager.GetBrick(a0 as Box);
+				Brick brick = levelScreen.BrickManager.GetBrick(b);
 				if (brick != null) {
 					if (brick is OneWayBrick) {
 						bool isWay = (brick as OneWayBrick).CheckBallCollision(this);

@@ -31,7 +31,8 @@ namespace BrickBreaker.Menu
         /// list.
         /// </param>
         /// <param name="highScores">The list of high scores.</param>
-        /// <param name="scoreToHighlight">The index of the high score to highlight.</param>
+        /// <param name="scoreToHighlight">The score whose entry is highlighted, or -1 for none.
+        /// </param>
         public HighScoreDialog(
             string acceptLabel,
             AcceptedEvent onAccept,

@@ -103,9 +103,8 @@ namespace BrickBreaker.Menu
                 spriteBatch.DrawString(entryFont, m,
                     position + new Vector2(size.X - entryFont.MeasureString(m).X, runningYPosition),
                     (i == indexToHighlight) ? Color.Yellow : Color.White);
-                // Row height comes from measuring the name. An empty name could measure shorter
-                // than a normal line and pack the rows closer together.
-                runningYPosition += (int)entryFont.MeasureString(highScores[i].Name).Y
+                // Every row is one line high, as UpdateSize counts it, even for an empty name.
+                runningYPosition += (int)entryFont.MeasureString("M").Y
                     + LIST_SPACING;
             }
         }

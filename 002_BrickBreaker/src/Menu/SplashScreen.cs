@@ -236,6 +236,9 @@ namespace BrickBreaker.Menu
             // the retry dialog.
             isFirstSignInAttempt = true;
             isFirstStorageSelectionAttempt = true;
+            // The next Start watches for a sign-out with a handler of its own.
+            SignedInGamer.SignedOut -= signOutEventHandler;
+            signOutEventHandler = null;
         }
 
         #endregion
@@ -307,7 +310,7 @@ namespace BrickBreaker.Menu
                         {
                             signOutEventHandler = new EventHandler<SignedOutEventArgs>(SignedInGamer_SignedOut);
                             // Watches for the chosen player signing out while storage is being
-                            // picked; it is removed again once loading starts.
+                            // picked; it is removed again once loading starts or on Cancel.
                             SignedInGamer.SignedOut += signOutEventHandler;
                             gamertag = signedInGamer.Gamertag;
                             state = SplashScreenState.StorageSelectionRequested;

@@ -96,9 +96,13 @@ namespace BrickBreaker.Paddles
             protected set
             {
                 // The half-length and each attached ball's offset from centre scale by new/old
-                // span; going from 90 to 120 scales them by 1.333.
+                // span; going from 90 to 120 scales them by 1.333. The side segments move out or
+                // in with the ends.
                 float ratio = (float)value / span;
+                Vector2 endShift = actor.VectorToA * (ratio - 1);
                 actor.VectorToA *= ratio;
+                leftSideActor.Position -= endShift;
+                rightSideActor.Position += endShift;
 
                 span = value;
 
@@ -353,7 +357,7 @@ namespace BrickBreaker.Paddles
             // Adding the same ball twice throws, because the dictionary rejects duplicate keys.
             attachedBalls.Add(ball, ball.Actor.Velocity);
             ball.Actor.Velocity = Vector2.Zero;
-            if (ball.Actor.Position.X < actor.Position.X + 0.5f * Span || ball.Actor.Position.X > actor.Position.X - 0.5f * Span)
+            if (ball.Actor.Position.X < actor.Position.X + 0.5f * Span && ball.Actor.Position.X > actor.Position.X - 0.5f * Span)
             {
                 ball.Actor.Position = new Vector2(ball.Actor.Position.X, actor.Position.Y - ball.Actor.Radius);
             }

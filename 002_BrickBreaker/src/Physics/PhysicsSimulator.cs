@@ -285,14 +285,18 @@ namespace BrickBreaker.Physics
             Vector2 CircleToClosestPoint = c.Position - closestPoint;
 
             float distanceSquared = Vector2.Dot(CircleToClosestPoint, CircleToClosestPoint);
+            // A centre inside the box always collides, and leaves through the nearest edge: the
+            // offset then points out of the box and spans the radius plus the depth.
+            bool inside = Math.Abs(c.Position.X - b.Position.X) < b.HalfSize.X
+                && Math.Abs(c.Position.Y - b.Position.Y) < b.HalfSize.Y;
             // If its further away than the radius, we dont have a collision
-            if (distanceSquared >= c.Radius * c.Radius)
+            if (!inside && distanceSquared >= c.Radius * c.Radius)
             {
                 return false;
             }
 
             float distance = (float)Math.Sqrt(distanceSquared);
-            Vector2 mtd = (CircleToClosestPoint * (c.Radius - distance)) / distance;
+            Vector2 mtd = (CircleToClosestPoint * (inside ? -(c.Radius + distance) : c.Radius - distance)) / distance;
 
             collision.Circle = c;
             collision.Box = b;

@@ -45,6 +45,7 @@ namespace BrickBreaker.Powerups
             // counterclockwise, keeping its speed; the original ball keeps its course.
             Split(MathHelper.PiOver4, ball);
             Split(-MathHelper.PiOver4, ball);
+            ((IAudio2DService)LevelScreen.AudioService).PlaySound("split_ball_pickup");
         }
 
         #endregion
@@ -58,7 +59,6 @@ namespace BrickBreaker.Powerups
             newBall.Actor.Position = ball.Actor.Position;
             newBall.Actor.Velocity = Vector2.Transform(ball.Actor.Velocity, Matrix.CreateRotationZ(radians));
             LevelScreen.BallManager.AddBall(newBall);
-            ((IAudio2DService)LevelScreen.AudioService).PlaySound("split_ball_pickup");
         }
 
         #endregion

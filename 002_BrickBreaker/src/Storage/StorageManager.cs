@@ -259,8 +259,14 @@ namespace BrickBreaker.Storage
                         if (File.Exists(filepath))
                         {
                             file = File.Open(filepath, FileMode.Open, FileAccess.Read);
-                            this.profileData = (ProfileData)serializer.Deserialize(file);
-                            file.Close();
+                            try
+                            {
+                                this.profileData = (ProfileData)serializer.Deserialize(file);
+                            }
+                            finally
+                            {
+                                file.Close();
+                            }
                         }
                         else
                             this.profileData = GetNewProfileData();
@@ -331,8 +337,14 @@ namespace BrickBreaker.Storage
                         if (File.Exists(filepath))
                         {
                             file = File.Open(filepath, FileMode.Open, FileAccess.Read);
-                            this.savegame = (ProgressDescription?)serializer.Deserialize(file);
-                            file.Close();
+                            try
+                            {
+                                this.savegame = (ProgressDescription?)serializer.Deserialize(file);
+                            }
+                            finally
+                            {
+                                file.Close();
+                            }
                         }
                         else
                             this.savegame = null;
@@ -397,8 +409,14 @@ namespace BrickBreaker.Storage
                         if (File.Exists(filepath))
                         {
                             file = File.Open(filepath, FileMode.Open, FileAccess.Read);
-                            this.cachedProgressiveHighScores = (List<HighScore>)serializer.Deserialize(file);
-                            file.Close();
+                            try
+                            {
+                                this.cachedProgressiveHighScores = (List<HighScore>)serializer.Deserialize(file);
+                            }
+                            finally
+                            {
+                                file.Close();
+                            }
                         }
                         else
                             this.cachedProgressiveHighScores = GetEmptyHighScoreList();
@@ -463,8 +481,14 @@ namespace BrickBreaker.Storage
                         if (File.Exists(filepath))
                         {
                             file = File.Open(filepath, FileMode.Open, FileAccess.Read);
-                            this.cachedChallengeHighScores[levelID] = (List<HighScore>)serializer.Deserialize(file);
-                            file.Close();
+                            try
+                            {
+                                this.cachedChallengeHighScores[levelID] = (List<HighScore>)serializer.Deserialize(file);
+                            }
+                            finally
+                            {
+                                file.Close();
+                            }
                         }
                         else
                             this.cachedChallengeHighScores[levelID] = GetEmptyHighScoreList();

@@ -83,7 +83,7 @@ namespace BrickBreakerSharedTypes
                 // top, at the same position and centre.
                 if(selectedColor == color)
                     spriteBatch.Draw(selectionOutline, origin + new Vector2(col * SWATCH_WIDTH, 40 + row * SWATCH_HEIGHT), 
-                        null, color, 0,
+                        null, Color.White, 0,
                         new Vector2(0.5f * (SWATCH_WIDTH), 0.5f * (SWATCH_HEIGHT)), 1f, SpriteEffects.None, 0);
                 i++;
             }

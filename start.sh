@@ -5,10 +5,10 @@
 set -euo pipefail
 cd "$(dirname "$0")"
 bash tools/setup.sh
-dotnet build 002_BrickBreaker/BrickBreaker.csproj -c Release -v quiet -nologo
+dotnet build BrickBreaker/BrickBreaker.csproj -c Release -v quiet -nologo
 
 [ -e /dev/snd ] || export ALSOFT_DRIVERS="${ALSOFT_DRIVERS:-null}"
-cd 002_BrickBreaker/bin/Release/net10.0
+cd BrickBreaker/bin/Release/net10.0
 if [ -z "${DISPLAY:-}" ]; then
   exec xvfb-run -a -s "-screen 0 1280x720x24" dotnet BrickBreaker.dll
 fi

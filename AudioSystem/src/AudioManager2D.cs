@@ -411,7 +411,7 @@ namespace AudioSystem
                 return MathHelper.Lerp(
                     sourceVolume, targetVolume,
                     duration == TimeSpan.Zero ? 1.0f :
-                        (float)time.Ticks / (float)duration.Ticks);
+                        (float)time.Ticks / duration.Ticks);
             }
         }
 

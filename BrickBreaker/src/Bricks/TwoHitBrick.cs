@@ -73,14 +73,12 @@ namespace BrickBreaker.Bricks
                 Destroy(ball);
                
                 if (ball != null && playSound)
-                    (LevelScreen.AudioService as AudioSystem.IAudio2DService).
-                        PlaySound("crack");
+                    LevelScreen.AudioService.PlaySound("crack");
             }
             else
             {
                 if (ball != null && playSound)
-                    (LevelScreen.AudioService as AudioSystem.IAudio2DService).
-                        PlaySound("crack"); 
+                    LevelScreen.AudioService.PlaySound("crack");
             }
         }
 

@@ -60,8 +60,8 @@ namespace BrickBreaker.Levels
 
             // Only the bottom fraction of the bar texture is shown. For example, with a height of
             // 200 and progress 0.25, the source rectangle starts at y = 150 and is 50 tall.
-            Rectangle viewport = new Rectangle(0, (int)((int)progressBar.Height - scoringSystem.MultiplierProgress * progressBar.Height),
-                (int)progressBar.Width, (int)(scoringSystem.MultiplierProgress * progressBar.Height));
+            Rectangle viewport = new Rectangle(0, (int)(progressBar.Height - scoringSystem.MultiplierProgress * progressBar.Height),
+                progressBar.Width, (int)(scoringSystem.MultiplierProgress * progressBar.Height));
             // A bottom-right origin makes the bar grow upward from the anchor at (165, 390).
             spriteBatch.Draw(progressBar, position + new Vector2(165, 390), viewport, Color.White,
                 0, new Vector2(viewport.Width, viewport.Height), 1, SpriteEffects.None, 0);

@@ -129,7 +129,7 @@ namespace BrickBreaker.Levels
             // start timer sound
             if (ScoringSystem.PlayTime.TotalSeconds >= 50 && !timerStarted)
             {
-                ((IAudio2DService)AudioService).PlaySound("timer");
+                AudioService.PlaySound("timer");
                 // The flag makes the timer sound play once, from 50 seconds onward, covering the
                 // last ten seconds of the 60-second round.
                 timerStarted = true;

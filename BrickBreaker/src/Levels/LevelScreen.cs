@@ -293,7 +293,7 @@ namespace BrickBreaker.Levels
             if (!startSplashSoundPlayed && seconds >= 1.5f)
             {
                 startSplashSoundPlayed = true;
-                ((IAudio2DService)AudioService).PlaySound("whoosh");
+                AudioService.PlaySound("whoosh");
             }
 
             base.Update(gameTime, otherScreenHasFocus, coveredByOtherScreen);

@@ -173,7 +173,7 @@ namespace BrickBreaker.Levels
                 // while it lasts.
                 if (!previouslyAllowedNudge)
                 {
-                    ((IAudio2DService)AudioService).PlaySound("nudge_notify");
+                    AudioService.PlaySound("nudge_notify");
                 }
                 previouslyAllowedNudge = true;
             }

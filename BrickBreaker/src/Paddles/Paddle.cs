@@ -299,7 +299,7 @@ namespace BrickBreaker.Paddles
                 }
                 else
                 {
-                    ((IAudio2DService)levelScreen.AudioService).PlaySound("paddle_hit");
+                    levelScreen.AudioService.PlaySound("paddle_hit");
                 }
 
                 ball.RegisterPaddleHit(this);
@@ -375,7 +375,7 @@ namespace BrickBreaker.Paddles
                     kvp.Key.RegisterPaddleHit(this);
                 }
                 attachedBalls.Clear();
-                ((IAudio2DService)levelScreen.AudioService).PlaySound("paddle_release");
+                levelScreen.AudioService.PlaySound("paddle_release");
             }
         }
 
@@ -412,7 +412,7 @@ namespace BrickBreaker.Paddles
             foreach (Ball ball in caughtBallsToAttach)
             {
                 AttachBall(ball);
-                ((IAudio2DService)levelScreen.AudioService).PlaySound("paddle_catch");
+                levelScreen.AudioService.PlaySound("paddle_catch");
             }
             caughtBallsToAttach.Clear();
 

@@ -21,7 +21,7 @@ namespace BrickBreaker.Physics
             get { return stepFrequency; }
             // stepPeriod follows Frequency; zero gives an infinite period, and a negative value
             // gives a negative one.
-            set { stepFrequency = value; stepPeriod = 1f / (float)stepFrequency; }
+            set { stepFrequency = value; stepPeriod = 1f / stepFrequency; }
         }
         private float stepPeriod;
 
@@ -107,7 +107,7 @@ namespace BrickBreaker.Physics
             float normalDt = dt - simFrames * stepPeriod;
             // When simFrames is 0 this divides 0 by 0, but the loop below then never runs, so the
             // value is unused.
-            float subFrameDt = (dt - normalDt) / (float)simFrames;
+            float subFrameDt = (dt - normalDt) / simFrames;
             for(;simFrames > 0; simFrames--)
             {
                 Simulate(subFrameDt, steppedCircles);

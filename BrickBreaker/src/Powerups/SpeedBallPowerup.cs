@@ -38,7 +38,7 @@ namespace BrickBreaker.Powerups
             // The speed rises by 100 and is then held between 200 and 800, so 750 becomes 800 and
             // 50 becomes 200; the direction is kept.
             ball.Actor.Velocity = MathHelper.Clamp(speed + 100.0f, 200.0f, 800.0f) * velocity;
-            ((IAudio2DService)LevelScreen.AudioService).PlaySound("speed_ball_pickup");
+            LevelScreen.AudioService.PlaySound("speed_ball_pickup");
         }
     }
 }

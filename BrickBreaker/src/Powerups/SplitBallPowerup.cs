@@ -45,7 +45,7 @@ namespace BrickBreaker.Powerups
             // counterclockwise, keeping its speed; the original ball keeps its course.
             Split(MathHelper.PiOver4, ball);
             Split(-MathHelper.PiOver4, ball);
-            ((IAudio2DService)LevelScreen.AudioService).PlaySound("split_ball_pickup");
+            LevelScreen.AudioService.PlaySound("split_ball_pickup");
         }
 
         #endregion

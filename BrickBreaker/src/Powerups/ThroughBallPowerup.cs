@@ -57,7 +57,7 @@ namespace BrickBreaker.Powerups
         {
             // The flag stays set on the ball, and nothing here sets a duration to clear it.
             ball.IsThroughBall = true;
-            ((IAudio2DService)LevelScreen.AudioService).PlaySound("through_ball_pickup");
+            LevelScreen.AudioService.PlaySound("through_ball_pickup");
         }
 
         #endregion

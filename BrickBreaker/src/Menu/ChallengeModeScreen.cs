@@ -92,8 +92,6 @@ namespace BrickBreaker.Menu
             thumbnails = new List<Thumbnail>();
             highScoreLists = new List<HighScoreListPane>();
 
-            SpriteFont promptFont = PromptFont;
-
             background = ScreenManager.Content.Load<Texture2D>("Menu/large_menu_background");
 
             header = new Header(
@@ -104,13 +102,13 @@ namespace BrickBreaker.Menu
             select = new IconPrompt(
                 ScreenManager.Content.Load<Texture2D>("Menu/buttons_a"),
                 "Select",
-                promptFont,
+                PromptFont,
                 Color.White);
 
             back = new IconPrompt(
                 ScreenManager.Content.Load<Texture2D>("Menu/buttons_b"),
                 "Back",
-                promptFont,
+                PromptFont,
                 Color.White);
 
             leftArrow = ScreenManager.Content.Load<Texture2D>("Menu/left_arrow_large");

@@ -49,8 +49,6 @@ namespace BrickBreaker.Menu {
 		public override void LoadContent() {
 			base.LoadContent();
 
-			SpriteFont menuFont = PromptFont;
-
 			// MEDIA
 			this.background =
 				ScreenManager.Content.Load<Texture2D>("Menu/small_menu_background");
@@ -60,7 +58,7 @@ namespace BrickBreaker.Menu {
 			this.back = new IconPrompt(
 				ScreenManager.Content.Load<Texture2D>("Menu/buttons_b"),
 				"Back",
-				menuFont,
+				PromptFont,
 				Color.White);
 
 			// SCENE ELEMENTS

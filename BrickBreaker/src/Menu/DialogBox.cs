@@ -157,20 +157,19 @@ namespace BrickBreaker.Menu
             text = WrapText(font, text, 370.0f);
 
             // create the prompts
-            SpriteFont promptFont = PromptFont;
             // The accept prompt uses the A button icon and always exists. The back prompt uses the
             // B icon and only exists when hasBack is true.
             accept = new IconPrompt(
                 ScreenManager.Content.Load<Texture2D>("Menu/buttons_a"),
                 acceptLabel,
-                promptFont,
+                PromptFont,
                 Color.White);
             if (hasBack)
             {
                 back = new IconPrompt(
                     ScreenManager.Content.Load<Texture2D>("Menu/buttons_b"),
                     backLabel,
-                    promptFont,
+                    PromptFont,
                     Color.White);
             }
         }

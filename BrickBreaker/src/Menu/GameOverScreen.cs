@@ -51,10 +51,9 @@ namespace BrickBreaker.Menu
 
             background = ScreenManager.Content.Load<Texture2D>("Menu/dialog_background");
             header = new Header("Game Over", H2Font, Color.White);
-            SpriteFont promptFont = PromptFont;
             next = new IconPrompt(ScreenManager.Content.Load<Texture2D>("Menu/buttons_a"),
-                levelScreen.ProgressDescription.HasValue ? "Continue" : "Next", promptFont, Color.White);
-            quit = new IconPrompt(ScreenManager.Content.Load<Texture2D>("Menu/buttons_b"), "Quit", promptFont, Color.White);
+                levelScreen.ProgressDescription.HasValue ? "Continue" : "Next", PromptFont, Color.White);
+            quit = new IconPrompt(ScreenManager.Content.Load<Texture2D>("Menu/buttons_b"), "Quit", PromptFont, Color.White);
             font = BoldTextFont;
 
             AudioService.PlaySound("game_over");

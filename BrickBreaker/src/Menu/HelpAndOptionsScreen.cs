@@ -64,10 +64,6 @@ namespace BrickBreaker.Menu
         {
             base.LoadContent();
 
-            // create fonts
-            SpriteFont entryFont = EntryFont;
-            SpriteFont promptFont = PromptFont;
-
             // load background texture
             background = ScreenManager.Content.Load<Texture2D>("Menu/small_menu_background");
 
@@ -76,10 +72,10 @@ namespace BrickBreaker.Menu
 
             // create the entry list
             entryList = new EntryList(4, ScreenManager.Content);
-            Entry controlsMode = new Entry("Controls", entryFont);
-            Entry howToPlay = new Entry("How To Play", entryFont);
-            Entry settings = new Entry("Settings", entryFont);
-            Entry credits = new Entry("Credits", entryFont);
+            Entry controlsMode = new Entry("Controls", EntryFont);
+            Entry howToPlay = new Entry("How To Play", EntryFont);
+            Entry settings = new Entry("Settings", EntryFont);
+            Entry credits = new Entry("Credits", EntryFont);
             // Each entry's Selected handler opens its sub-screen for the player who selected it.
             controlsMode.Selected += controlsMode_Selected;
             howToPlay.Selected += howToPlay_Selected;
@@ -94,12 +90,12 @@ namespace BrickBreaker.Menu
             select = new IconPrompt(
                 ScreenManager.Content.Load<Texture2D>("Menu/buttons_a"),
                 "Select",
-                promptFont,
+                PromptFont,
                 Color.White);
             back = new IconPrompt(
                 ScreenManager.Content.Load<Texture2D>("Menu/buttons_b"),
                 "Back",
-                promptFont,
+                PromptFont,
                 Color.White);
 
             // let base load as well

@@ -44,17 +44,13 @@ namespace BrickBreaker.Menu
             // Load content from the content manager.
             base.LoadContent();
 
-            // Get entry list and prompt fonts.
-            SpriteFont entryFont = EntryFont;
-            SpriteFont promptFont = PromptFont;
-
             // Load textures and other resources.
             this.background = ScreenManager.Content.Load<Texture2D>("Menu/large_menu_background");
             this.header = new Header(
                 "How To Play", H1Font, Color.White);
             this.back = new IconPrompt(
                 ScreenManager.Content.Load<Texture2D>("Menu/buttons_b"),
-                "Back", promptFont, Color.White);
+                "Back", PromptFont, Color.White);
             this.pages = new Texture2D[3];
             this.pages[0] = ScreenManager.Content.Load<Texture2D>("Menu/howto0");
             this.pages[1] = ScreenManager.Content.Load<Texture2D>("Menu/howto1");

@@ -61,8 +61,7 @@ namespace BrickBreaker.Menu
 
             background = ScreenManager.Content.Load<Texture2D>("Menu/dialog_background");
             header = new Header("Level Complete!", H2Font, Color.White);
-            SpriteFont promptFont = PromptFont;
-            next = new IconPrompt(ScreenManager.Content.Load<Texture2D>("Menu/buttons_a"), "Next", promptFont, Color.White);
+            next = new IconPrompt(ScreenManager.Content.Load<Texture2D>("Menu/buttons_a"), "Next", PromptFont, Color.White);
             font = BoldTextFont;
             lifeIcon = ScreenManager.Content.Load<Texture2D>("Scoreboard/life_icon");
 

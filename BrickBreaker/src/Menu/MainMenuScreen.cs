@@ -63,7 +63,6 @@ namespace BrickBreaker.Menu
                 // entry; the layout itself is not changed.
                 entryFont = BoldTextFont;
             }
-            SpriteFont promptFont = PromptFont;
             entryList = new EntryList(5, ScreenManager.Content);
 
             // Create menu entries.
@@ -97,7 +96,7 @@ namespace BrickBreaker.Menu
 
             // Create prompts.
             select = new IconPrompt(ScreenManager.Content.Load<Texture2D>("Menu/buttons_a"),
-                "Select", promptFont, Color.White);
+                "Select", PromptFont, Color.White);
 
             // Play background music.
             AudioService.PlayBackgroundMusic(

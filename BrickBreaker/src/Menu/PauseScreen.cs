@@ -75,16 +75,15 @@ namespace BrickBreaker.Menu
             header = new Header("Pause", H2Font, Color.White);
 
             // create the prompts
-            SpriteFont promptFont = PromptFont;
             resume = new IconPrompt(
                 ScreenManager.Content.Load<Texture2D>("Menu/buttons_b"),
                 "Resume",
-                promptFont,
+                PromptFont,
                 Color.White);
             quit = new IconPrompt(
                 ScreenManager.Content.Load<Texture2D>("Menu/buttons_x"),
                 "Quit",
-                promptFont,
+                PromptFont,
                 Color.White);
         }
 

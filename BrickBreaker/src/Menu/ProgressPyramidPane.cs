@@ -75,7 +75,7 @@ namespace BrickBreaker.Menu
                     // Each row is shifted 17 pixels right, half of the 34-pixel icon pitch, which
                     // makes the stacked rows form a pyramid. Adding origin to the position keeps
                     // the scaling centred on the icon.
-                    spriteBatch.Draw(GetStdTexture(cnt), position + new Vector2(5 + 17 * i + 34 * j,
+                    spriteBatch.Draw(texture, position + new Vector2(5 + 17 * i + 34 * j,
                         Size.Y - 25 - 34 * i) + origin, null, Color.White, 0f, origin, GetScale(cnt, gameTime), SpriteEffects.None, 0);
                     ++cnt;
                 }
@@ -84,7 +84,7 @@ namespace BrickBreaker.Menu
                 Texture2D texture2 = GetBonusTexture(cnt);
                 Vector2 origin2 = new Vector2(texture2.Width / 2, texture2.Height / 2);
                 // Every bonus icon shares the column at x = 365, one per row.
-                spriteBatch.Draw(GetBonusTexture(cnt), position + new Vector2(365,
+                spriteBatch.Draw(texture2, position + new Vector2(365,
                     Size.Y - 25 - 34 * i) + origin2, null, Color.White, 0f, origin2, GetScale(cnt, gameTime), SpriteEffects.None, 0);
                 ++cnt;
             }
@@ -107,8 +107,7 @@ namespace BrickBreaker.Menu
                     // This timer advances only while the highlighted slot is being drawn.
                     time += (float)gameTime.ElapsedGameTime.TotalSeconds;
                     float phase = (float)Math.Sin(time * 6 - 0.5f * MathHelper.Pi) + 1;
-                    float scale = 1 + phase * 0.1f;
-                    return scale;
+                    return 1 + phase * 0.1f;
                 }
             }
 

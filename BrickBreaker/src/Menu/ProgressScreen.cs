@@ -104,7 +104,6 @@ namespace BrickBreaker.Menu
 
             // Load content for the screen
             font = BoldTextFont;
-            SpriteFont iconPromptFont = PromptFont;
             background = ScreenManager.Content.Load<Texture2D>("Menu/large_menu_background");
 
             trophy = ScreenManager.Content.Load<Texture2D>("Menu/trophy");
@@ -113,18 +112,18 @@ namespace BrickBreaker.Menu
 
             header = new Header("Progressive Mode", H1Font, Color.White);
             next = new IconPrompt(ScreenManager.Content.Load<Texture2D>("Menu/buttons_a"), "Next Level",
-                iconPromptFont, Color.White);
+                PromptFont, Color.White);
             saveAndQuit = new IconPrompt(ScreenManager.Content.Load<Texture2D>("Menu/buttons_x"), "Save & Quit",
-                iconPromptFont, Color.White);
+                PromptFont, Color.White);
             mainMenu = new IconPrompt(ScreenManager.Content.Load<Texture2D>("Menu/buttons_b"), "Main Menu", 
-                iconPromptFont, Color.White);
+                PromptFont, Color.White);
             quit = new IconPrompt(ScreenManager.Content.Load<Texture2D>("Menu/buttons_b"), "Quit",
-                iconPromptFont, Color.White);
+                PromptFont, Color.White);
             leaderboard = new IconPrompt(ScreenManager.Content.Load<Texture2D>("Menu/buttons_y"), "High Scores",
-                iconPromptFont, Color.White);
+                PromptFont, Color.White);
                 
             purchase = new IconPrompt(ScreenManager.Content.Load<Texture2D>("Menu/buttons_x"), "Purchase Full Game", 
-                iconPromptFont, Color.White);
+                PromptFont, Color.White);
 
             // Picks one of six tip textures at random, "Menu/quicktip0" to "Menu/quicktip5",
             // because Next(6) returns 0 to 5.

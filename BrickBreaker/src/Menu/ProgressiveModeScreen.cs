@@ -42,16 +42,13 @@ namespace BrickBreaker.Menu
         {
             base.LoadContent();
 
-            SpriteFont entryFont = EntryFont;
-            SpriteFont promptFont = PromptFont;
-
             background = ScreenManager.Content.Load<Texture2D>("Menu/small_menu_background");
 
             header = new Header("Progressive Mode", H1Font, Color.White);
 
             entryList = new EntryList(4, ScreenManager.Content);
-            Entry newGame = new Entry("New Game", entryFont);
-            continueGame = new Entry("Continue Game", entryFont);
+            Entry newGame = new Entry("New Game", EntryFont);
+            continueGame = new Entry("Continue Game", EntryFont);
 
             newGame.Selected += newGame_Selected;
             continueGame.Selected += continueGame_Selected;
@@ -66,10 +63,10 @@ namespace BrickBreaker.Menu
             continueGame.IsSelectable = gameToContinue != null;
 
             select = new IconPrompt(ScreenManager.Content.Load<Texture2D>("Menu/buttons_a"),
-                    "Select", promptFont,
+                    "Select", PromptFont,
                     Color.White);
             back = new IconPrompt(ScreenManager.Content.Load<Texture2D>("Menu/buttons_b"),
-                    "Back", promptFont,
+                    "Back", PromptFont,
                     Color.White);
         }
 

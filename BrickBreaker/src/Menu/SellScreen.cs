@@ -39,18 +39,15 @@ namespace BrickBreaker.Menu
         {
             base.LoadContent();
 
-            SpriteFont entryFont = EntryFont;
-            SpriteFont promptFont = PromptFont;
-
             background = ScreenManager.Content.Load<Texture2D>("Menu/large_menu_background");
             header = new Header("Full Game Features", H1Font, Color.White);
 
             back = new IconPrompt(ScreenManager.Content.Load<Texture2D>("Menu/buttons_b"),
-                    (gameExiting) ? "Exit" : "Back", promptFont,
+                    (gameExiting) ? "Exit" : "Back", PromptFont,
                     Color.White);
 
             purchase = new IconPrompt(ScreenManager.Content.Load<Texture2D>("Menu/buttons_x"),
-                    "Purchase", promptFont,
+                    "Purchase", PromptFont,
                     Color.White);
 
             image = ScreenManager.Content.Load<Texture2D>("Menu/features");

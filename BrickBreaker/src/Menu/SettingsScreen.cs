@@ -37,7 +37,6 @@ namespace BrickBreaker.Menu
             base.LoadContent();
 
             entryFont = EntryFont;
-            SpriteFont promptFont = PromptFont;
 
             background = ScreenManager.Content.Load<Texture2D>
                 ("Menu/small_menu_background");
@@ -54,10 +53,10 @@ namespace BrickBreaker.Menu
 
             stick = new IconPrompt(ScreenManager.Content.Load<Texture2D>
                 ("Menu/buttons_ls_lr"), "Adjust",
-                promptFont, Color.White);
+                PromptFont, Color.White);
             back = new IconPrompt(ScreenManager.Content.Load<Texture2D>
                 ("Menu/buttons_b"), "Back",
-                promptFont, Color.White);
+                PromptFont, Color.White);
 
             // Each slider has 11 clicks, which map to volumes from 0.0 to 1.0 in steps of 0.1.
             sfxSlider = new Slider(11, ScreenManager.Content);

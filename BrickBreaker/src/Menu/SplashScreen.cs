@@ -90,11 +90,10 @@ namespace BrickBreaker.Menu
         public override void LoadContent()
         {
             base.LoadContent();
-            SpriteFont promptFont = PromptFont;
 
             background = ScreenManager.Content.Load<Texture2D>("Menu/splash_background");
             title = ScreenManager.Content.Load<Texture2D>("Menu/title");
-            start = new IconPrompt(ScreenManager.Content.Load<Texture2D>("Menu/buttons_a"), "Start", promptFont, Color.White);
+            start = new IconPrompt(ScreenManager.Content.Load<Texture2D>("Menu/buttons_a"), "Start", PromptFont, Color.White);
 
             AudioService.FadeOutAllSounds(0f);
             AudioService.FadeOutSong(0f, 0f, FadeOutType.LinearFadeOut_Stop);
@@ -169,10 +168,9 @@ namespace BrickBreaker.Menu
 
         private void LoadAsset(string s)
         {
-            ContentManager content = ScreenManager.Content;
             // Cuts everything after the first dot, so "red.xnb" becomes the asset name "red"; a
             // name with its own dot is cut short as well.
-            content.Load<object>(s.Split(new char[] { '.' })[0]);
+            ScreenManager.Content.Load<object>(s.Split(new char[] { '.' })[0]);
         }
 
         private static void RecursiveDirectories(List<string> files, string dir)

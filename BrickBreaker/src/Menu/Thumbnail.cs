@@ -25,9 +25,6 @@ namespace BrickBreaker.Menu {
 		/// top-left corner.
 		/// </summary>
 		public Thumbnail(ContentManager content) {
-			GraphicsDevice device = (content.ServiceProvider.GetService(typeof(IGraphicsDeviceService)) as
-				IGraphicsDeviceService).GraphicsDevice;
-
 			this.background = content.Load<Texture2D>("Thumbnails/unknown_thumb_background");
 			this.screenshot = content.Load<Texture2D>("Thumbnails/unknown_thumb");
 			this.offset = new Vector2(
@@ -40,9 +37,6 @@ namespace BrickBreaker.Menu {
 		/// "Thumbnails/&lt;id&gt;_thumb" asset or the load fails.
 		/// </summary>
 		public Thumbnail(string levelID, ContentManager content) {
-			GraphicsDevice device = (content.ServiceProvider.GetService(typeof(IGraphicsDeviceService)) as
-				IGraphicsDeviceService).GraphicsDevice;
-
 			this.background = content.Load<Texture2D>("Thumbnails/thumb_background");
 			this.screenshot = content.Load<Texture2D>("Thumbnails/" + levelID + "_thumb");
 			this.offset = new Vector2(

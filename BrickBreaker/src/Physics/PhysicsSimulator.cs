@@ -332,8 +332,7 @@ namespace BrickBreaker.Physics
                 r = r > 1 ? 1 : r;
             }
 
-            Vector2 closestPoint = a + b_a * r;
-            return closestPoint;
+            return a + b_a * r;
         }
 
         /// <summary>
@@ -378,8 +377,7 @@ namespace BrickBreaker.Physics
                 }
             }
 
-            Vector2 closestPoint = b.Position + p_b;
-            return closestPoint;
+            return b.Position + p_b;
         }
 
         /// <summary>

@@ -27,14 +27,13 @@ namespace BrickBreaker.Balls
                 switch (size)
                 {
                     case Ball.Size.Small:
-                        // Radii follow the ball size: 4, 8 and 12 for small, normal and large.
-                        Radius = 4;
+                        Radius = Ball.SMALL_RADIUS;
                         break;
                     case Ball.Size.Normal:
-                        Radius = 8;
+                        Radius = Ball.NORMAL_RADIUS;
                         break;
                     case Ball.Size.Large:
-                        Radius = 12;
+                        Radius = Ball.LARGE_RADIUS;
                         break;
                     default:
                         throw new Exception("ball size");

@@ -21,10 +21,6 @@ namespace BrickBreaker.Bricks
         /// The field dimensions.
         /// </summary>
         public const int FIELD_X_DIM = 20;
-        /// <summary>
-        /// Cell size is 40 by 20 pixels, and the half-cell stagger offset and the row height both
-        /// reuse FIELD_X_DIM, so changing the field width also moves every brick.
-        /// </summary>
         public const int FIELD_Y_DIM = 26;
 
         /// <summary>
@@ -125,10 +121,10 @@ namespace BrickBreaker.Bricks
             // RemoveBrick; the maps must stay in step or lookups by box and by position disagree.
             bricksByBox.Add(brick.Actor, brick);
 
-            // Set the brick's position.
+            // Set the brick's position; odd rows of a staggered field shift right by half a brick.
             if (staggerRows && (position.Y % 2 == 1)) brick.Actor.Position = 
-                ORIGIN + new Vector2(40 * position.X + FIELD_X_DIM, FIELD_X_DIM * position.Y);
-            else brick.Actor.Position = ORIGIN + new Vector2(40 * position.X, FIELD_X_DIM * position.Y);
+                ORIGIN + new Vector2(Brick.WIDTH * position.X + Brick.WIDTH / 2, Brick.HEIGHT * position.Y);
+            else brick.Actor.Position = ORIGIN + new Vector2(Brick.WIDTH * position.X, Brick.HEIGHT * position.Y);
 
             // Register box with physics simulator.
             physicsSimulator.AddBox(brick.Actor);

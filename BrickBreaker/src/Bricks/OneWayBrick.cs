@@ -122,7 +122,7 @@ namespace BrickBreaker.Bricks
         {
             // Draw the brick.
             spriteBatch.Draw(Texture, Actor.Position, null, Color.White, 0,
-                0.5f * new Vector2(40, 20), 1, SpriteEffects.None, 0);
+                0.5f * new Vector2(WIDTH, HEIGHT), 1, SpriteEffects.None, 0);
         }
 
         /// <summary>

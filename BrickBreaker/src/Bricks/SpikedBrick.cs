@@ -73,11 +73,10 @@ namespace BrickBreaker.Bricks
         public override void DrawNormalState(SpriteBatch spriteBatch,
            GameTime gameTime)
         {
-            // Origin at half of 40 by 20 centres the texture on the actor position, which assumes
-            // that brick size.
+            // Origin at half the brick size centres the texture on the actor position.
             spriteBatch.Draw(Texture,
                 Actor.Position, null, Color.White, 0.0f,
-                0.5f * new Vector2(40, 20), 1.0f, SpriteEffects.None, 0.0f);
+                0.5f * new Vector2(WIDTH, HEIGHT), 1.0f, SpriteEffects.None, 0.0f);
         }
 
         #endregion

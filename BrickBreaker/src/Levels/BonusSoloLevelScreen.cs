@@ -155,13 +155,13 @@ namespace BrickBreaker.Levels
                 // Odd rows in a staggered layout shift right by half a brick width. For example,
                 // cell (2,3) has a left edge at ORIGIN.X - 20 + 80 + 20.
                 if (StaggerRows && iv.Y % 2 == 1)
-                    mins.Add(BrickManager.ORIGIN - 0.5f * new Vector2(40, 20) + new Vector2(40 * iv.X + 20, 20 * iv.Y));
+                    mins.Add(BrickManager.ORIGIN - 0.5f * new Vector2(Brick.WIDTH, Brick.HEIGHT) + new Vector2(Brick.WIDTH * iv.X + Brick.WIDTH / 2, Brick.HEIGHT * iv.Y));
                 else
-                    mins.Add(BrickManager.ORIGIN - 0.5f * new Vector2(40, 20) + new Vector2(40 * iv.X, 20 * iv.Y));
+                    mins.Add(BrickManager.ORIGIN - 0.5f * new Vector2(Brick.WIDTH, Brick.HEIGHT) + new Vector2(Brick.WIDTH * iv.X, Brick.HEIGHT * iv.Y));
                 if (StaggerRows && iv.Y % 2 == 1)
-                    maxs.Add(BrickManager.ORIGIN + 0.5f * new Vector2(40, 20) + new Vector2(40 * iv.X + 20, 20 * iv.Y));
+                    maxs.Add(BrickManager.ORIGIN + 0.5f * new Vector2(Brick.WIDTH, Brick.HEIGHT) + new Vector2(Brick.WIDTH * iv.X + Brick.WIDTH / 2, Brick.HEIGHT * iv.Y));
                 else
-                    maxs.Add(BrickManager.ORIGIN + 0.5f * new Vector2(40, 20) + new Vector2(40 * iv.X, 20 * iv.Y));
+                    maxs.Add(BrickManager.ORIGIN + 0.5f * new Vector2(Brick.WIDTH, Brick.HEIGHT) + new Vector2(Brick.WIDTH * iv.X, Brick.HEIGHT * iv.Y));
 
                 // Bounds are collected before the powerups are placed, because the placement loop
                 // below needs the complete list.
@@ -179,7 +179,7 @@ namespace BrickBreaker.Levels
                 } while (!PositionUncovered(powerup.Actor.Position, mins, maxs));
 
                 // Each item gets speed 40 in a uniformly random direction.
-                powerup.Actor.Velocity = Vector2.Transform(new Vector2(40.0f, 0.0f), Matrix.CreateRotationZ((float)rng.NextDouble() * 2 * (float)Math.PI));
+                powerup.Actor.Velocity = Vector2.Transform(new Vector2(40.0f, 0.0f), Matrix.CreateRotationZ((float)rng.NextDouble() * MathHelper.TwoPi));
                 PowerupManager.AddPowerup(powerup);
             }
         }

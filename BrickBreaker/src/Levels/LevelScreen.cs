@@ -351,7 +351,7 @@ namespace BrickBreaker.Levels
 
             // draw frame
             spriteBatch.Draw(frame,
-                new Vector2(0, 0),
+                Vector2.Zero,
                 null,
                 Color.White);
 

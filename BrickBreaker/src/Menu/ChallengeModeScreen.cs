@@ -320,7 +320,7 @@ namespace BrickBreaker.Menu
             spriteBatch.Begin();
 
             // draw background
-            spriteBatch.Draw(background, new Vector2(0, 0), Color.White);
+            spriteBatch.Draw(background, Vector2.Zero, Color.White);
 
             // draw header
             header.Draw(
@@ -402,7 +402,7 @@ namespace BrickBreaker.Menu
             // draw prompts
             select.Draw(
                 new Vector2(
-                    1080 - back.Size.X - 30 - select.Size.X,
+                    1080 - back.Size.X - ICON_PROMPT_SPACING - select.Size.X,
                     580 - (int)(.5f * select.Size.Y)),
                 spriteBatch,
                 gameTime);

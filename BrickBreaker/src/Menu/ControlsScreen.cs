@@ -93,7 +93,7 @@ namespace BrickBreaker.Menu {
 			spriteBatch.Begin();
 
 			// Background graphics
-			spriteBatch.Draw(this.background, new Vector2(0, 0), Color.White);
+			spriteBatch.Draw(this.background, Vector2.Zero, Color.White);
 
 			// Overlay
 			this.header.Draw(new Vector2(ScreenManager.ScreenCenter.X - (int)(0.5f * this.header.Size.X),

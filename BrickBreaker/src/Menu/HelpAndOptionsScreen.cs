@@ -48,7 +48,7 @@ namespace BrickBreaker.Menu
         public HelpAndOptionsScreen()
         {
             // The screen leaves instantly and slides on over half a second.
-            TransitionOffTime = TimeSpan.FromSeconds(0);
+            TransitionOffTime = TimeSpan.Zero;
             TransitionOnTime = TimeSpan.FromSeconds(0.5);
             IsPopup = true;
         }
@@ -157,7 +157,7 @@ namespace BrickBreaker.Menu
             spriteBatch.Begin();
 
             // draw the background
-            spriteBatch.Draw(background, new Vector2(0.0f), Color.White);
+            spriteBatch.Draw(background, Vector2.Zero, Color.White);
 
             // draw the header
             header.Draw(

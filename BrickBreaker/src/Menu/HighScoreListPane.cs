@@ -55,7 +55,7 @@ namespace BrickBreaker.Menu
         {
             // Both Draw and UpdateSize assume exactly three rows, so any other count is rejected
             // here instead of failing later with an index error.
-            if (highScores.Count != 3)
+            if (highScores.Count != Storage.StorageManager.HIGH_SCORE_LIST_ENTRY_COUNT)
                 throw new Exception("high score list size");
 
             this.title = title;
@@ -68,7 +68,7 @@ namespace BrickBreaker.Menu
             // Searching from the bottom means that when several entries share the score, the
             // lowest-ranked match is highlighted. With -1, and no entry scoring -1, nothing is
             // highlighted.
-            for (int i = 2; i >= 0; i--)
+            for (int i = Storage.StorageManager.HIGH_SCORE_LIST_ENTRY_COUNT - 1; i >= 0; i--)
             {
                 if (highScores[i].Score == scoreToHighlight)
                 {
@@ -91,7 +91,7 @@ namespace BrickBreaker.Menu
                 Color.White);
             runningYPosition += (int)titleFont.MeasureString(title).Y + TITLE_LIST_SPACING;
 
-            for (int i = 0; i < 3; i++)
+            for (int i = 0; i < Storage.StorageManager.HIGH_SCORE_LIST_ENTRY_COUNT; i++)
             {
                 string s = (i + 1) + ". " + highScores[i].Name;
                 string m = "" + highScores[i].Score;
@@ -118,7 +118,8 @@ namespace BrickBreaker.Menu
                 (Math.Max(titleFont.MeasureString(title).X,
                     entryFont.MeasureString("0. MMMMMMMMMMMMM000000").X + 4),
                 titleFont.MeasureString("M").Y + TITLE_LIST_SPACING
-                    + (3 * entryFont.MeasureString("M").Y) + 2 * LIST_SPACING);
+                    + (Storage.StorageManager.HIGH_SCORE_LIST_ENTRY_COUNT * entryFont.MeasureString("M").Y)
+                    + (Storage.StorageManager.HIGH_SCORE_LIST_ENTRY_COUNT - 1) * LIST_SPACING);
         }
     }
 }

@@ -105,7 +105,7 @@ namespace BrickBreaker.Menu
             spriteBatch.Begin();
 
             // Draw the background.
-            spriteBatch.Draw(background, new Vector2(0, 0), Color.White);
+            spriteBatch.Draw(background, Vector2.Zero, Color.White);
 
             // Draw the header.
             this.header.Draw(

@@ -34,7 +34,7 @@ namespace BrickBreaker.Menu
         public MainMenuScreen()
         {
             // Set transition times.
-            TransitionOffTime = TimeSpan.FromSeconds(0.0);
+            TransitionOffTime = TimeSpan.Zero;
             // Switching away is instant, while coming in slides over half a second through the
             // transition offset used in Draw.
             TransitionOnTime = TimeSpan.FromSeconds(0.5);
@@ -159,7 +159,7 @@ namespace BrickBreaker.Menu
             spriteBatch.Begin();
 
             // Draw the background.
-            spriteBatch.Draw(background, new Vector2(0, 0), Color.White);
+            spriteBatch.Draw(background, Vector2.Zero, Color.White);
 
             // Draw the title.
             spriteBatch.Draw(title, new Vector2(400, 120), Color.White);

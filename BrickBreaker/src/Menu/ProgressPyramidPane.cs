@@ -106,7 +106,7 @@ namespace BrickBreaker.Menu
                 {
                     // This timer advances only while the highlighted slot is being drawn.
                     time += (float)gameTime.ElapsedGameTime.TotalSeconds;
-                    float phase = (float)Math.Sin(time * 6 - 0.5f * MathHelper.Pi) + 1;
+                    float phase = (float)Math.Sin(time * 6 - MathHelper.PiOver2) + 1;
                     return 1 + phase * 0.1f;
                 }
             }

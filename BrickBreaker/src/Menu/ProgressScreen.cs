@@ -465,7 +465,7 @@ namespace BrickBreaker.Menu
             // Draw the background and the menu items
             spriteBatch.Begin();
 
-            spriteBatch.Draw(background, new Vector2(0, 0), Color.White);
+            spriteBatch.Draw(background, Vector2.Zero, Color.White);
 
             header.Draw(new Vector2(ScreenManager.ScreenCenter.X - (int)(0.5f * header.Size.X),
                 150 - (int)(0.5f * header.Size.Y)), spriteBatch, gameTime);
@@ -496,16 +496,16 @@ namespace BrickBreaker.Menu
             {
                 if (progressDescription.CompletedLevelCnt < 28)
                 {
-                    // Buttons are right-aligned to x = 1080 with 30-pixel gaps and vertically
-                    // centred on y = 580.
-                    quit.Draw(new Vector2(1080 - next.Size.X - 30f - quit.Size.X,
+                    // Buttons are right-aligned to x = 1080, ICON_PROMPT_SPACING apart, and
+                    // vertically centred on y = 580.
+                    quit.Draw(new Vector2(1080 - next.Size.X - ICON_PROMPT_SPACING - quit.Size.X,
                         580 - (int)(0.5f * quit.Size.Y)), spriteBatch, gameTime);
                     next.Draw(new Vector2(1080 - next.Size.X,
                         580 - (int)(0.5f * next.Size.Y)), spriteBatch, gameTime);
                 }
                 else
                 {
-                    quit.Draw(new Vector2(1080 - purchase.Size.X - 30f - quit.Size.X,
+                    quit.Draw(new Vector2(1080 - purchase.Size.X - ICON_PROMPT_SPACING - quit.Size.X,
                         580 - (int)(0.5f * purchase.Size.Y)), spriteBatch, gameTime);
                     purchase.Draw(new Vector2(1080 - purchase.Size.X,
                         580 - (int)(0.5f * mainMenu.Size.Y)), spriteBatch, gameTime);
@@ -513,23 +513,23 @@ namespace BrickBreaker.Menu
             }
             else if (progressDescription.CompletedLevelCnt < TOTAL_LEVEL_CNT && progressDescription.CompletedLevelCnt > 0)
             {
-                quit.Draw(new Vector2(1080 - next.Size.X - 30f - saveAndQuit.Size.X - quit.Size.X - 30f,
+                quit.Draw(new Vector2(1080 - next.Size.X - ICON_PROMPT_SPACING - saveAndQuit.Size.X - quit.Size.X - ICON_PROMPT_SPACING,
                     580 - (int)(0.5f * quit.Size.Y)), spriteBatch, gameTime);
-                saveAndQuit.Draw(new Vector2(1080 - next.Size.X - 30f - saveAndQuit.Size.X,
+                saveAndQuit.Draw(new Vector2(1080 - next.Size.X - ICON_PROMPT_SPACING - saveAndQuit.Size.X,
                     580 - (int)(0.5f * saveAndQuit.Size.Y)), spriteBatch, gameTime);
                 next.Draw(new Vector2(1080 - next.Size.X,
                     580 - (int)(0.5f * next.Size.Y)), spriteBatch, gameTime);
             }
             else if (progressDescription.CompletedLevelCnt == 0)
             {
-                quit.Draw(new Vector2(1080 - next.Size.X - 30f - quit.Size.X,
+                quit.Draw(new Vector2(1080 - next.Size.X - ICON_PROMPT_SPACING - quit.Size.X,
                     580 - (int)(0.5f * quit.Size.Y)), spriteBatch, gameTime);
                 next.Draw(new Vector2(1080 - next.Size.X,
                     580 - (int)(0.5f * next.Size.Y)), spriteBatch, gameTime);
             }
             else
             {
-                leaderboard.Draw(new Vector2(1080 - mainMenu.Size.X - 30f - leaderboard.Size.X,
+                leaderboard.Draw(new Vector2(1080 - mainMenu.Size.X - ICON_PROMPT_SPACING - leaderboard.Size.X,
                     580 - (int)(0.5f * leaderboard.Size.Y)), spriteBatch, gameTime);
                 mainMenu.Draw(new Vector2(1080 - mainMenu.Size.X,
                     580 - (int)(0.5f * mainMenu.Size.Y)), spriteBatch, gameTime);

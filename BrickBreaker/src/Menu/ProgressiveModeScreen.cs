@@ -32,7 +32,7 @@ namespace BrickBreaker.Menu
 
         public ProgressiveModeScreen()
         {
-            TransitionOffTime = TimeSpan.FromSeconds(0);
+            TransitionOffTime = TimeSpan.Zero;
             TransitionOnTime = TimeSpan.FromSeconds(0.5);
 
             IsPopup = true;
@@ -117,7 +117,7 @@ namespace BrickBreaker.Menu
 
             spriteBatch.Begin();
             
-            spriteBatch.Draw(background, new Vector2(0, 0), Color.White);
+            spriteBatch.Draw(background, Vector2.Zero, Color.White);
 
             header.Draw(new Vector2(ScreenManager.ScreenCenter.X - (int)(0.5f * header.Size.X), 150 - (int)(0.5f * header.Size.Y)), spriteBatch, gameTime);
             // The entry list slides in with the transition position and out with its negation, so
@@ -126,9 +126,9 @@ namespace BrickBreaker.Menu
 
             scores.Draw(new Vector2(ScreenManager.ScreenCenter.X - (int)(0.5f * scores.Size.X), 520 - scores.Size.Y), spriteBatch);
 
-            // Prompts are right-aligned to x = 860: Back sits flush right, Select sits 30 pixels
-            // to its left.
-            select.Draw(new Vector2(860 - back.Size.X - 30 - select.Size.X, 580 - (int)(0.5f * select.Size.Y)), spriteBatch, gameTime);
+            // Prompts are right-aligned to x = 860: Back sits flush right, Select sits
+            // ICON_PROMPT_SPACING to its left.
+            select.Draw(new Vector2(860 - back.Size.X - ICON_PROMPT_SPACING - select.Size.X, 580 - (int)(0.5f * select.Size.Y)), spriteBatch, gameTime);
             back.Draw(new Vector2(860 - back.Size.X, 580 - (int)(0.5f * back.Size.Y)), spriteBatch, gameTime);
 
             spriteBatch.End();

@@ -95,11 +95,11 @@ namespace BrickBreaker.Menu
 
             spriteBatch.Begin();
             
-            spriteBatch.Draw(background, new Vector2(0, 0), Color.White);
+            spriteBatch.Draw(background, Vector2.Zero, Color.White);
 
             header.Draw(new Vector2(ScreenManager.ScreenCenter.X - (int)(0.5f * header.Size.X), 150 - (int)(0.5f * header.Size.Y)), spriteBatch, gameTime);
-            // Prompts are right-aligned to x = 1080, with Back placed 30 pixels left of Purchase.
-            back.Draw(new Vector2(1080 - purchase.Size.X - 30 - back.Size.X, 580 - (int)(0.5f * purchase.Size.Y)), spriteBatch, gameTime);
+            // Prompts are right-aligned to x = 1080, with Back placed ICON_PROMPT_SPACING left of Purchase.
+            back.Draw(new Vector2(1080 - purchase.Size.X - ICON_PROMPT_SPACING - back.Size.X, 580 - (int)(0.5f * purchase.Size.Y)), spriteBatch, gameTime);
             purchase.Draw(new Vector2(1080 - purchase.Size.X, 580 - (int)(0.5f * back.Size.Y)), spriteBatch, gameTime);
 
             spriteBatch.Draw(image, new Vector2(180, 200), Color.White);

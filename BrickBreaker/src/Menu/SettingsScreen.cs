@@ -27,8 +27,8 @@ namespace BrickBreaker.Menu
         public SettingsScreen()
         {
             // Zero transition times make the screen appear and disappear instantly.
-            TransitionOffTime = TimeSpan.FromSeconds(0);
-            TransitionOnTime = TimeSpan.FromSeconds(0);
+            TransitionOffTime = TimeSpan.Zero;
+            TransitionOnTime = TimeSpan.Zero;
             IsPopup = true;
         }
 
@@ -153,7 +153,7 @@ namespace BrickBreaker.Menu
 
             spriteBatch.Begin();
 
-            spriteBatch.Draw(background, new Vector2(0, 0), Color.White);
+            spriteBatch.Draw(background, Vector2.Zero, Color.White);
             header.Draw(new Vector2
                 (ScreenManager.ScreenCenter.X - (int)(0.5f * header.Size.X),
                 150 - (int)(0.5f * header.Size.Y)), spriteBatch, gameTime);
@@ -175,19 +175,19 @@ namespace BrickBreaker.Menu
                 new Vector2(860, 370 - (int)(0.5f * entryList.Size.Y)), Color.White, 0,
                 new Vector2(entryFont.MeasureString(sfxSlider.Click.ToString()).X, 0),
                 1, SpriteEffects.None, 0);
-            // The second row is offset by the height of the first entry plus 8, which is meant to
-            // match the EntryList row spacing.
+            // The second row is offset by the height of the first entry plus the EntryList row
+            // spacing.
             musicSlider.Draw(new Vector2(860 - musicSlider.Size.X - 10 - spacing,
-                370 - (int)(0.5f * entryList.Size.Y) + sfx.Size.Y + 8 + 
+                370 - (int)(0.5f * entryList.Size.Y) + sfx.Size.Y + EntryList.SPACING + 
                 (int)(0.5f * (music.Size.Y - musicSlider.Size.Y))), spriteBatch);
             spriteBatch.DrawString(entryFont, musicSlider.Click.ToString(),
-                new Vector2(860, 370 - (int)(0.5f * entryList.Size.Y) + sfx.Size.Y + 8),
+                new Vector2(860, 370 - (int)(0.5f * entryList.Size.Y) + sfx.Size.Y + EntryList.SPACING),
                 Color.White, 0,
                 new Vector2(entryFont.MeasureString(musicSlider.Click.ToString()).X, 0),
                 1, SpriteEffects.None, 0);
-            // The stick prompt sits 30 pixels to the left of the back prompt, and both are
-            // right-aligned to x = 860.
-            stick.Draw(new Vector2(860 - back.Size.X - 30 - stick.Size.X,
+            // The stick prompt sits ICON_PROMPT_SPACING to the left of the back prompt, and both
+            // are right-aligned to x = 860.
+            stick.Draw(new Vector2(860 - back.Size.X - ICON_PROMPT_SPACING - stick.Size.X,
                 580 - (int)(0.5f * stick.Size.Y)), spriteBatch, gameTime);
             back.Draw(new Vector2(860 - back.Size.X, 580 - (int)(0.5f * back.Size.Y)),
                 spriteBatch, gameTime);

@@ -408,7 +408,7 @@ namespace BrickBreaker.Menu
         {
             SpriteBatch spriteBatch = ScreenManager.SpriteBatch;
             spriteBatch.Begin();
-            spriteBatch.Draw(background, new Vector2(0f, 0f), Color.White);
+            spriteBatch.Draw(background, Vector2.Zero, Color.White);
             spriteBatch.Draw(title, new Vector2(400f, 120f), Color.White);
 
             if (preloadFinished && !loadingUserData)

@@ -27,9 +27,7 @@ namespace BrickBreaker.Menu {
 		public Thumbnail(ContentManager content) {
 			this.background = content.Load<Texture2D>("Thumbnails/unknown_thumb_background");
 			this.screenshot = content.Load<Texture2D>("Thumbnails/unknown_thumb");
-			this.offset = new Vector2(
-				0,
-				0);
+			this.offset = Vector2.Zero;
 		}
 
 		/// <summary>

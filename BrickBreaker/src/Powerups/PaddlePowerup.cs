@@ -65,7 +65,7 @@ namespace BrickBreaker.Powerups
         {
             // Gravity is zero until someone sets it, so until then Update leaves the velocity
             // unchanged.
-            gravity = new Vector2(0.0f, 0.0f);
+            gravity = Vector2.Zero;
             // The filter stops the powerup from colliding with the brick it spawns from.
             Actor.OnCollision += OnCollision;
         }

@@ -241,16 +241,16 @@ namespace BrickBreaker.Powerups
                 if (paddlePowerupsToRemove.Contains(powerup))
                     continue;
 
-                // The paddle is a box Span wide and 16 high, centred on X with its top edge at
-                // Position.Y; the powerup is a 32x32 box centred on its position.
-                Rectangle paddleBounds = new Rectangle(0, 0, paddle.Span, 16);
+                // The paddle is a box Span wide and THICKNESS high, centred on X with its top edge
+                // at Position.Y; the powerup is a square of SIDE_LENGTH centred on its position.
+                Rectangle paddleBounds = new Rectangle(0, 0, paddle.Span, Paddle.THICKNESS);
                 paddleBounds.Location = 
                     new Point((int)paddle.Position.X - paddle.Span / 2, (int)paddle.Position.Y);
 
-                if (paddleBounds.Intersects(new Rectangle(0, 0, 32, 32) 
+                if (paddleBounds.Intersects(new Rectangle(0, 0, PaddlePowerup.SIDE_LENGTH, PaddlePowerup.SIDE_LENGTH) 
                 { Location = new Point(
-                    (int)powerup.Actor.Position.X - 16, 
-                    (int)powerup.Actor.Position.Y - 16) }))
+                    (int)powerup.Actor.Position.X - PaddlePowerup.SIDE_LENGTH / 2, 
+                    (int)powerup.Actor.Position.Y - PaddlePowerup.SIDE_LENGTH / 2) }))
                     return powerup;
             }
             return null;
@@ -312,10 +312,10 @@ namespace BrickBreaker.Powerups
             foreach (PaddlePowerup paddlePowerup in paddlePowerups)
             {
                 paddlePowerup.Update(gameTime);
-                // Paddle powerups are dropped once more than 32 pixels beyond the top or bottom of
+                // Paddle powerups are dropped once more than SIDE_LENGTH beyond the top or bottom of
                 // the 720-pixel-high field.
-                if (paddlePowerup.Actor.Position.Y < -32f ||
-                    paddlePowerup.Actor.Position.Y > 720f + 32f)
+                if (paddlePowerup.Actor.Position.Y < -PaddlePowerup.SIDE_LENGTH ||
+                    paddlePowerup.Actor.Position.Y > 720f + PaddlePowerup.SIDE_LENGTH)
                     RemovePowerup(paddlePowerup, false);
             }
             foreach (BallPowerup ballPowerup in destructingBallPowerups)

@@ -44,7 +44,7 @@ namespace BrickBreakerSharedTypes
         private List<float> lifetimeChoices = new List<float>(new float[] { 10, 30, 60 });
 
         private Texture2D icon;
-        private Texture2D settingIndidcator;
+        private Texture2D settingIndicator;
         private SpriteFont font;
 
         public void LoadContent(ContentManager content, GraphicsDevice graphicsDevice)
@@ -75,7 +75,7 @@ namespace BrickBreakerSharedTypes
             icon = content.Load<Texture2D>("Powerups/" + name);
 
             // The dot drawn once per lifetime choice, tinted red for the current one.
-            settingIndidcator = Drawing2DHelper.CreateCircleTexture(graphicsDevice, 4, 0, 0, 0, Color.White, Color.White);
+            settingIndicator = Drawing2DHelper.CreateCircleTexture(graphicsDevice, 4, 0, 0, 0, Color.White, Color.White);
 
             font = content.Load<SpriteFont>("Fonts/editor");
         }
@@ -90,7 +90,7 @@ namespace BrickBreakerSharedTypes
             // sits two dot widths right of the icon's left edge.
             for (int i = 0; i < lifetimeChoices.Count; ++i)
             {
-                spriteBatch.Draw(settingIndidcator, position + new Vector2(i * settingIndidcator.Width, icon.Height + 20), 
+                spriteBatch.Draw(settingIndicator, position + new Vector2(i * settingIndicator.Width, icon.Height + 20), 
                     (lifetimeChoices.IndexOf(Lifetime) == i ? Color.Red : Color.White));
             }
         }

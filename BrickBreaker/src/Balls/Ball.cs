@@ -374,16 +374,16 @@ namespace BrickBreaker.Balls {
 				Brick brick = levelScreen.BrickManager.GetBrick(b);
 				if (brick != null) {
 					if (brick is OneWayBrick) {
-						bool isWay = (brick as OneWayBrick).CheckBallCollision(this);
+						bool collides = (brick as OneWayBrick).CheckBallCollision(this);
 						// A one-way brick decides the bounce by itself; fire and through states
 						// have no effect beyond the splash and the sound.
-						if (isWay && this.isFireBall) {
+						if (collides && this.isFireBall) {
 							fireBallSplashEmitter.Trigger(this.actor.Position);
 						}
-						if (isWay) {
+						if (collides) {
 							levelScreen.AudioService.PlaySound("one_way_hit");
 						}
-						return isWay;
+						return collides;
 					} else {
 						// Normal collision with a brick
 						if (this.isFireBall) {

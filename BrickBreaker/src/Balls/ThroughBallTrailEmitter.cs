@@ -18,20 +18,20 @@ namespace BrickBreaker.Balls
         {
             get { return size; }
             // Setting the size also swaps the texture and rescales the particles, which shrink
-            // from 90% to 5% of the texture width. This relies on sm already existing.
+            // from 90% to 5% of the texture width. This relies on scaleModifier already existing.
             set
             {
                 size = value;
                 ParticleTexture = textures[size];
-                sm.InitialScale = 0.90f * textures[size].Width;
-                sm.UltimateScale = 0.05f * textures[size].Width;
+                scaleModifier.InitialScale = 0.90f * textures[size].Width;
+                scaleModifier.UltimateScale = 0.05f * textures[size].Width;
             }
         }
 
         private Dictionary<Ball.Size, Texture2D> textures;
 
-        private ScaleModifier sm;
-        private OpacityModifier om;
+        private ScaleModifier scaleModifier;
+        private OpacityModifier opacityModifier;
 
         public ThroughBallTrailEmitter(ContentManager content)
             : base()
@@ -54,15 +54,15 @@ namespace BrickBreaker.Balls
             ReleaseQuantity = 1;
             Term = 0.5f;
 
-            sm = new ScaleModifier();
-            Modifiers.Add(sm);
+            scaleModifier = new ScaleModifier();
+            Modifiers.Add(scaleModifier);
 
-            om = new OpacityModifier();
-            om.Initial = 0.65f;
-            om.Ultimate = 0.05f;
-            Modifiers.Add(om);
+            opacityModifier = new OpacityModifier();
+            opacityModifier.Initial = 0.65f;
+            opacityModifier.Ultimate = 0.05f;
+            Modifiers.Add(opacityModifier);
 
-            // Must be set after sm is created, because the Size setter writes to it.
+            // Must be set after scaleModifier is created, because the Size setter writes to it.
             Size = Ball.Size.Normal;
 
             // Initialise comes before LoadContent and runs after all settings are in place.

@@ -151,17 +151,17 @@ namespace BrickBreaker.Levels
             List<Vector2> maxs = new List<Vector2>();
             foreach (Brick brick in bricks.Keys)
             {
-                IntVec2 iv = bricks[brick];
+                IntVec2 cell = bricks[brick];
                 // Odd rows in a staggered layout shift right by half a brick width. For example,
                 // cell (2,3) has a left edge at ORIGIN.X - 20 + 80 + 20.
-                if (StaggerRows && iv.Y % 2 == 1)
-                    mins.Add(BrickManager.ORIGIN - 0.5f * new Vector2(Brick.WIDTH, Brick.HEIGHT) + new Vector2(Brick.WIDTH * iv.X + Brick.WIDTH / 2, Brick.HEIGHT * iv.Y));
+                if (StaggerRows && cell.Y % 2 == 1)
+                    mins.Add(BrickManager.ORIGIN - 0.5f * new Vector2(Brick.WIDTH, Brick.HEIGHT) + new Vector2(Brick.WIDTH * cell.X + Brick.WIDTH / 2, Brick.HEIGHT * cell.Y));
                 else
-                    mins.Add(BrickManager.ORIGIN - 0.5f * new Vector2(Brick.WIDTH, Brick.HEIGHT) + new Vector2(Brick.WIDTH * iv.X, Brick.HEIGHT * iv.Y));
-                if (StaggerRows && iv.Y % 2 == 1)
-                    maxs.Add(BrickManager.ORIGIN + 0.5f * new Vector2(Brick.WIDTH, Brick.HEIGHT) + new Vector2(Brick.WIDTH * iv.X + Brick.WIDTH / 2, Brick.HEIGHT * iv.Y));
+                    mins.Add(BrickManager.ORIGIN - 0.5f * new Vector2(Brick.WIDTH, Brick.HEIGHT) + new Vector2(Brick.WIDTH * cell.X, Brick.HEIGHT * cell.Y));
+                if (StaggerRows && cell.Y % 2 == 1)
+                    maxs.Add(BrickManager.ORIGIN + 0.5f * new Vector2(Brick.WIDTH, Brick.HEIGHT) + new Vector2(Brick.WIDTH * cell.X + Brick.WIDTH / 2, Brick.HEIGHT * cell.Y));
                 else
-                    maxs.Add(BrickManager.ORIGIN + 0.5f * new Vector2(Brick.WIDTH, Brick.HEIGHT) + new Vector2(Brick.WIDTH * iv.X, Brick.HEIGHT * iv.Y));
+                    maxs.Add(BrickManager.ORIGIN + 0.5f * new Vector2(Brick.WIDTH, Brick.HEIGHT) + new Vector2(Brick.WIDTH * cell.X, Brick.HEIGHT * cell.Y));
 
                 // Bounds are collected before the powerups are placed, because the placement loop
                 // below needs the complete list.

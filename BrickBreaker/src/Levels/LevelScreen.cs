@@ -469,44 +469,44 @@ namespace BrickBreaker.Levels
         /// </summary>
         protected Dictionary<Brick, IntVec2> GetBricksFromDescription(LevelDescription lvlDesc)
         {
-            Dictionary<Brick, IntVec2> d = new Dictionary<Brick, IntVec2>();
-            Brick b;
+            Dictionary<Brick, IntVec2> bricks = new Dictionary<Brick, IntVec2>();
+            Brick brick;
 
             foreach (BrickDescription descr in lvlDesc.BrickDescriptions)
             {
                 if (descr is ColoredBrickDescription)
                 {
-                    b = new ColoredBrick((descr as ColoredBrickDescription).BrickColor, this);
+                    brick = new ColoredBrick((descr as ColoredBrickDescription).BrickColor, this);
                 }
                 else if (descr is ExplosiveBrickDescription)
                 {
-                    b = new ExplosiveBrick(this);
+                    brick = new ExplosiveBrick(this);
                 }
                 else if (descr is IndestructibleBrickDescription)
                 {
-                    b = new IndestructibleBrick(this);
+                    brick = new IndestructibleBrick(this);
                 }
                 else if (descr is OneWayBrickDescription)
                 {
-                    b = new OneWayBrick((descr as OneWayBrickDescription).Direction, this);
+                    brick = new OneWayBrick((descr as OneWayBrickDescription).Direction, this);
                 }
                 else if (descr is SpikedBrickDescription)
                 {
-                    b = new SpikedBrick(this);
+                    brick = new SpikedBrick(this);
                 }
                 else if (descr is TwoHitBrickDescription)
                 {
-                    b = new TwoHitBrick(this);
+                    brick = new TwoHitBrick(this);
                 }
                 else
                 {
                     throw new Exception("brick type");
                 }
 
-                d.Add(b, descr.Position);
+                bricks.Add(brick, descr.Position);
             }
 
-            return d;
+            return bricks;
         }
 
         /// <summary>
@@ -514,67 +514,67 @@ namespace BrickBreaker.Levels
         /// </summary>
         protected List<BallPowerup> GetBallPowerupsFromDescription(LevelDescription lvlDesc)
         {
-            List<BallPowerup> l = new List<BallPowerup>();
-            BallPowerup b;
+            List<BallPowerup> powerups = new List<BallPowerup>();
+            BallPowerup powerup;
 
             foreach (BallPowerupDescription descr in lvlDesc.BallPowerupDescriptions)
             {
                 switch (descr.Type)
                 {
                     case BallPowerupDescription.BallPowerupType.Speed:
-                        b = new SpeedBallPowerup(TimeSpan.FromSeconds(descr.Lifetime), this);
+                        powerup = new SpeedBallPowerup(TimeSpan.FromSeconds(descr.Lifetime), this);
                         break;
                     case BallPowerupDescription.BallPowerupType.Slow:
-                        b = new SlowBallPowerup(TimeSpan.FromSeconds(descr.Lifetime), this);
+                        powerup = new SlowBallPowerup(TimeSpan.FromSeconds(descr.Lifetime), this);
                         break;
                     case BallPowerupDescription.BallPowerupType.Life:
-                        b = new LifeBallPowerup(TimeSpan.FromSeconds(descr.Lifetime), this);
+                        powerup = new LifeBallPowerup(TimeSpan.FromSeconds(descr.Lifetime), this);
                         break;
                     case BallPowerupDescription.BallPowerupType.Death:
-                        b = new DeathBallPowerup(TimeSpan.FromSeconds(descr.Lifetime), this);
+                        powerup = new DeathBallPowerup(TimeSpan.FromSeconds(descr.Lifetime), this);
                         break;
                     case BallPowerupDescription.BallPowerupType.Grow:
-                        b = new GrowBallPowerup(TimeSpan.FromSeconds(descr.Lifetime), this);
+                        powerup = new GrowBallPowerup(TimeSpan.FromSeconds(descr.Lifetime), this);
                         break;
                     case BallPowerupDescription.BallPowerupType.Shrink:
-                        b = new ShrinkBallPowerup(TimeSpan.FromSeconds(descr.Lifetime), this);
+                        powerup = new ShrinkBallPowerup(TimeSpan.FromSeconds(descr.Lifetime), this);
                         break;
                     case BallPowerupDescription.BallPowerupType.Fire:
-                        b = new FireBallPowerup(TimeSpan.FromSeconds(descr.Lifetime), this);
+                        powerup = new FireBallPowerup(TimeSpan.FromSeconds(descr.Lifetime), this);
                         break;
                     case BallPowerupDescription.BallPowerupType.Through:
-                        b = new ThroughBallPowerup(TimeSpan.FromSeconds(descr.Lifetime), this);
+                        powerup = new ThroughBallPowerup(TimeSpan.FromSeconds(descr.Lifetime), this);
                         break;
                     case BallPowerupDescription.BallPowerupType.Split:
-                        b = new SplitBallPowerup(TimeSpan.FromSeconds(descr.Lifetime), this);
+                        powerup = new SplitBallPowerup(TimeSpan.FromSeconds(descr.Lifetime), this);
                         break;
                     case BallPowerupDescription.BallPowerupType.TwentyPoint:
-                        b = new PointsBallPowerup(PointsBallPowerup.PointValues.Twenty, TimeSpan.FromSeconds(descr.Lifetime), this);
+                        powerup = new PointsBallPowerup(PointsBallPowerup.PointValues.Twenty, TimeSpan.FromSeconds(descr.Lifetime), this);
                         break;
                     case BallPowerupDescription.BallPowerupType.FiftyPoint:
-                        b = new PointsBallPowerup(PointsBallPowerup.PointValues.Fifty, TimeSpan.FromSeconds(descr.Lifetime), this);
+                        powerup = new PointsBallPowerup(PointsBallPowerup.PointValues.Fifty, TimeSpan.FromSeconds(descr.Lifetime), this);
                         break;
                     case BallPowerupDescription.BallPowerupType.OneHundredPoint:
-                        b = new PointsBallPowerup(PointsBallPowerup.PointValues.OneHundred, TimeSpan.FromSeconds(descr.Lifetime), this);
+                        powerup = new PointsBallPowerup(PointsBallPowerup.PointValues.OneHundred, TimeSpan.FromSeconds(descr.Lifetime), this);
                         break;
                     case BallPowerupDescription.BallPowerupType.TwoHundredPoint:
-                        b = new PointsBallPowerup(PointsBallPowerup.PointValues.TwoHundred, TimeSpan.FromSeconds(descr.Lifetime), this);
+                        powerup = new PointsBallPowerup(PointsBallPowerup.PointValues.TwoHundred, TimeSpan.FromSeconds(descr.Lifetime), this);
                         break;
                     case BallPowerupDescription.BallPowerupType.FiveHundredPoint:
-                        b = new PointsBallPowerup(PointsBallPowerup.PointValues.FiveHundred, TimeSpan.FromSeconds(descr.Lifetime), this);
+                        powerup = new PointsBallPowerup(PointsBallPowerup.PointValues.FiveHundred, TimeSpan.FromSeconds(descr.Lifetime), this);
                         break;
                     case BallPowerupDescription.BallPowerupType.OneThousandPoint:
-                        b = new PointsBallPowerup(PointsBallPowerup.PointValues.OneThousand, TimeSpan.FromSeconds(descr.Lifetime), this);
+                        powerup = new PointsBallPowerup(PointsBallPowerup.PointValues.OneThousand, TimeSpan.FromSeconds(descr.Lifetime), this);
                         break;
 
                     default:
                         throw new Exception("ball powerup type");
                 }
 
-                l.Add(b);
+                powerups.Add(powerup);
             }
 
-            return l;
+            return powerups;
         }
 
         /// <summary>
@@ -582,30 +582,30 @@ namespace BrickBreaker.Levels
         /// </summary>
         protected List<PaddlePowerup> GetPaddlePowerupsFromDescription(LevelDescription lvlDesc)
         {
-            List<PaddlePowerup> l = new List<PaddlePowerup>();
-            PaddlePowerup p;
+            List<PaddlePowerup> powerups = new List<PaddlePowerup>();
+            PaddlePowerup powerup;
 
             foreach (PaddlePowerupDescription descr in lvlDesc.PaddlePowerupDescriptions)
             {
                 switch (descr.Type)
                 {
                     case PaddlePowerupDescription.PaddlePowerupType.Grow:
-                        p = new GrowPaddlePowerup(this);
+                        powerup = new GrowPaddlePowerup(this);
                         break;
                     case PaddlePowerupDescription.PaddlePowerupType.Shrink:
-                        p = new ShrinkPaddlePowerup(this);
+                        powerup = new ShrinkPaddlePowerup(this);
                         break;
                     case PaddlePowerupDescription.PaddlePowerupType.Catch:
-                        p = new CatchPaddlePowerup(this);
+                        powerup = new CatchPaddlePowerup(this);
                         break;
                     default:
                         throw new Exception("paddle powerup type");
                 }
 
-                l.Add(p);
+                powerups.Add(powerup);
             }
 
-            return l;
+            return powerups;
         }
         #endregion
     }

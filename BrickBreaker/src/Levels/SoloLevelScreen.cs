@@ -23,7 +23,7 @@ namespace BrickBreaker.Levels
         #region Fields
         private Paddle paddle;
         private bool previouslyAllowedNudge;
-        private IconPrompt nudge;
+        private IconPrompt nudgePrompt;
         #endregion
 
         #region Initialization
@@ -48,7 +48,7 @@ namespace BrickBreaker.Levels
 
             // set up paddle and nudge prompt
             paddle = new Paddle(new Vector2(540, 620), PhysicsSimulator, this);
-            nudge = new IconPrompt(ContentManager.Load<Texture2D>("Menu/buttons_a"), "Bump Ball", PromptFont, Color.White);
+            nudgePrompt = new IconPrompt(ContentManager.Load<Texture2D>("Menu/buttons_a"), "Bump Ball", PromptFont, Color.White);
 
             SpawnNewBall();
 
@@ -189,7 +189,7 @@ namespace BrickBreaker.Levels
 
             if (BallManager.HasStuckBalls)
             {
-                nudge.Draw(new Vector2(540 - (int)(0.5f * nudge.Size.X), 640), spriteBatch, gameTime);
+                nudgePrompt.Draw(new Vector2(540 - (int)(0.5f * nudgePrompt.Size.X), 640), spriteBatch, gameTime);
             }
         }
         #endregion

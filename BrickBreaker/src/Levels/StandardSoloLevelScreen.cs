@@ -99,11 +99,11 @@ namespace BrickBreaker.Levels {
 			Dictionary<Brick, IntVec2> bricks = GetBricksFromDescription(LevelDescription);
 
 			List<Powerup> powerups = new List<Powerup>();
-			foreach (BallPowerup b in GetBallPowerupsFromDescription(LevelDescription)) {
-				powerups.Add(b);
+			foreach (BallPowerup powerup in GetBallPowerupsFromDescription(LevelDescription)) {
+				powerups.Add(powerup);
 			}
-			foreach (PaddlePowerup b in GetPaddlePowerupsFromDescription(LevelDescription)) {
-				powerups.Add(b);
+			foreach (PaddlePowerup powerup in GetPaddlePowerupsFromDescription(LevelDescription)) {
+				powerups.Add(powerup);
 			}
 
 			// Randomly assign Powerups to colored and two-hit bricks

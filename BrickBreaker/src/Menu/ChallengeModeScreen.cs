@@ -334,8 +334,8 @@ namespace BrickBreaker.Menu
             double seconds = gameTime.TotalGameTime.TotalSeconds;
             // The value runs 0 to 2, so the arrow scale pulses between 1.0 and 1.08 about once a
             // second (6 rad/s).
-            float cos = (float)Math.Sin(seconds * 6) + 1;
-            float arrowScale = 1 + (cos * .04f);
+            float pulsate = (float)Math.Sin(seconds * 6) + 1;
+            float arrowScale = 1 + (pulsate * .04f);
             // Using the offset as both the position shift and the origin makes the arrows scale
             // about their centre while their top-left stays at the nominal point.
             Vector2 arrowOffset = new Vector2(40, 40);

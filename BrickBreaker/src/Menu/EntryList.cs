@@ -271,8 +271,8 @@ namespace BrickBreaker.Menu
                 }
                 // Each visible row gets a growing fraction of the offset, e.g. with 4 visible rows
                 // they move by 1/5, 2/5, 3/5 and 4/5, so lower entries slide further.
-                float entryCalcPos = (i - firstVisibleIndex + 1) / ((float)Math.Min(maxVisibleEntries, entries.Count) + 1);
-                float entryOffset = entryCalcPos * transitionOffset;
+                float entryFraction = (i - firstVisibleIndex + 1) / ((float)Math.Min(maxVisibleEntries, entries.Count) + 1);
+                float entryOffset = entryFraction * transitionOffset;
                 
                 entries[i].Draw(position + new Vector2(currX + entryOffset, currY),
                     highlightedIndex == i, spriteBatch, gameTime);

@@ -72,16 +72,16 @@ namespace BrickBreaker.Menu
 
             // create the entry list
             entryList = new EntryList(4, ScreenManager.Content);
-            Entry controlsMode = new Entry("Controls", EntryFont);
+            Entry controls = new Entry("Controls", EntryFont);
             Entry howToPlay = new Entry("How To Play", EntryFont);
             Entry settings = new Entry("Settings", EntryFont);
             Entry credits = new Entry("Credits", EntryFont);
             // Each entry's Selected handler opens its sub-screen for the player who selected it.
-            controlsMode.Selected += controlsMode_Selected;
+            controls.Selected += controls_Selected;
             howToPlay.Selected += howToPlay_Selected;
             settings.Selected += settings_Selected;
             credits.Selected += credits_Selected;
-            entryList.AddEntry(controlsMode);
+            entryList.AddEntry(controls);
             entryList.AddEntry(howToPlay);
             entryList.AddEntry(settings);
             entryList.AddEntry(credits);
@@ -231,7 +231,7 @@ namespace BrickBreaker.Menu
         /// <summary>
         /// Event handler for when the Controls entry is selected.
         /// </summary>
-        private void controlsMode_Selected(object sender, PlayerIndexEventArgs e)
+        private void controls_Selected(object sender, PlayerIndexEventArgs e)
         {
             ExitScreen();
             ScreenManager.AddScreen(new ControlsScreen(), e.PlayerIndex);            

@@ -93,15 +93,15 @@ namespace BrickBreaker.Menu
 
             for (int i = 0; i < Storage.StorageManager.HIGH_SCORE_LIST_ENTRY_COUNT; i++)
             {
-                string s = (i + 1) + ". " + highScores[i].Name;
-                string m = "" + highScores[i].Score;
-                spriteBatch.DrawString(entryFont, s,
+                string rankAndName = (i + 1) + ". " + highScores[i].Name;
+                string score = "" + highScores[i].Score;
+                spriteBatch.DrawString(entryFont, rankAndName,
                     position + new Vector2(0, runningYPosition),
                     (i == indexToHighlight) ? Color.Yellow : Color.White);
 
                 // The score's right edge lines up with the pane's right edge.
-                spriteBatch.DrawString(entryFont, m,
-                    position + new Vector2(size.X - entryFont.MeasureString(m).X, runningYPosition),
+                spriteBatch.DrawString(entryFont, score,
+                    position + new Vector2(size.X - entryFont.MeasureString(score).X, runningYPosition),
                     (i == indexToHighlight) ? Color.Yellow : Color.White);
                 // Every row is one line high, as UpdateSize counts it, even for an empty name.
                 runningYPosition += (int)entryFont.MeasureString("M").Y

@@ -126,8 +126,8 @@ namespace BrickBreaker.Menu
             double gameTimeSec = gameTime.TotalGameTime.TotalSeconds;
             // The sine plus one stays between 0 and 2, so the arrow scale pulses between 1.0 and
             // 1.08, about once a second at six radians per second.
-            float fpeak = (float)Math.Sin(gameTimeSec * 6) + 1;
-            float scale = 1 + fpeak * 0.04f;
+            float pulsate = (float)Math.Sin(gameTimeSec * 6) + 1;
+            float scale = 1 + pulsate * 0.04f;
             // The origin of 20, 20 is also added to the position, so the arrow scales around that
             // point while its corner stays where it would be unscaled.
             Vector2 origin = new Vector2(20, 20);

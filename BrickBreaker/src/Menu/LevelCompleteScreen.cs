@@ -193,10 +193,10 @@ namespace BrickBreaker.Menu
             spriteBatch.DrawString(font, levelScreen.ScoringSystem.Score.ToString(),
                     new Vector2(790, 290), Color.White, 0, new Vector2((int)font.MeasureString(
                     levelScreen.ScoringSystem.Score.ToString()).X, 0), 1.0f, SpriteEffects.None, 0.0f);
-            string life_bonus_plus_one = (levelScreen.AllBallsLostCnt <= 0) ? "+1000" : "+0";
-            spriteBatch.DrawString(font, life_bonus_plus_one,
+            string survivalBonus = (levelScreen.AllBallsLostCnt <= 0) ? "+1000" : "+0";
+            spriteBatch.DrawString(font, survivalBonus,
                     new Vector2(790, 320), Color.White, 0, new Vector2((int)font.MeasureString(
-                    life_bonus_plus_one).X, 0), 1.0f, SpriteEffects.None, 0.0f);
+                    survivalBonus).X, 0), 1.0f, SpriteEffects.None, 0.0f);
             string total = (levelScreen.AllBallsLostCnt > 0) ? "" + levelScreen.ScoringSystem.Score : "" + (levelScreen.ScoringSystem.Score + 1000).ToString();
             spriteBatch.DrawString(font, total,
                     new Vector2(790, 350), Color.White, 0, new Vector2((int)font.MeasureString(total).X, 0), 1.0f, SpriteEffects.None, 0.0f);

@@ -46,22 +46,22 @@ namespace BrickBreaker.Menu
             if (ScreenState == ScreenState.TransitionOn)
             {
                 spriteBatch.Begin();
-                // mid goes from 0 to 1; the first logo is shown for the first half, then the
+                // progress goes from 0 to 1; the first logo is shown for the first half, then the
                 // second one.
-                float mid = 1.0f - TransitionPosition;
-                if (mid < 0.5f)
+                float progress = 1.0f - TransitionPosition;
+                if (progress < 0.5f)
                 {
                     spriteBatch.Draw(garvenix,
                                      ScreenManager.ScreenCenter -
                                      new Vector2(garvenix.Width / 2, garvenix.Height / 2),
-                                     GetTintColor(2.0f * mid));
+                                     GetTintColor(2.0f * progress));
                 }
                 else
                 {
                     spriteBatch.Draw(mercury,
                                      ScreenManager.ScreenCenter -
                                      new Vector2(mercury.Width / 2, mercury.Height / 2),
-                                     GetTintColor(2.0f * (1.0f - mid)));
+                                     GetTintColor(2.0f * (1.0f - progress)));
                 }
                 spriteBatch.End();
             }

@@ -81,11 +81,11 @@ namespace BrickBreaker.Menu
                 }
 
                 // Draw the bonus level in this row
-                Texture2D texture2 = GetBonusTexture(cnt);
-                Vector2 origin2 = new Vector2(texture2.Width / 2, texture2.Height / 2);
+                Texture2D bonusTexture = GetBonusTexture(cnt);
+                Vector2 bonusOrigin = new Vector2(bonusTexture.Width / 2, bonusTexture.Height / 2);
                 // Every bonus icon shares the column at x = 365, one per row.
-                spriteBatch.Draw(texture2, position + new Vector2(365,
-                    Size.Y - 25 - 34 * i) + origin2, null, Color.White, 0f, origin2, GetScale(cnt, gameTime), SpriteEffects.None, 0);
+                spriteBatch.Draw(bonusTexture, position + new Vector2(365,
+                    Size.Y - 25 - 34 * i) + bonusOrigin, null, Color.White, 0f, bonusOrigin, GetScale(cnt, gameTime), SpriteEffects.None, 0);
                 ++cnt;
             }
         }

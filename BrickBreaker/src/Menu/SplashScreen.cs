@@ -166,11 +166,11 @@ namespace BrickBreaker.Menu
             }
         }
 
-        private void LoadAsset(string s)
+        private void LoadAsset(string assetPath)
         {
             // Cuts everything after the first dot, so "red.xnb" becomes the asset name "red"; a
             // name with its own dot is cut short as well.
-            ScreenManager.Content.Load<object>(s.Split(new char[] { '.' })[0]);
+            ScreenManager.Content.Load<object>(assetPath.Split(new char[] { '.' })[0]);
         }
 
         private static void RecursiveDirectories(List<string> files, string dir)

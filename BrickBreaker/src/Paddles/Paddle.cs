@@ -224,10 +224,10 @@ namespace BrickBreaker.Paddles
             {
                 // Measures how far a held ball sticks out past the left side, adding up overhangs
                 // across balls.
-                float ballHit = Position.X - leftLimitSpanWithBalls + ball.Actor.Radius - ball.Actor.Position.X;
-                if (ballHit > 0)
+                float overhang = Position.X - leftLimitSpanWithBalls + ball.Actor.Radius - ball.Actor.Position.X;
+                if (overhang > 0)
                 {
-                    leftLimitSpanWithBalls += ballHit;
+                    leftLimitSpanWithBalls += overhang;
                 }
             }
 
@@ -239,10 +239,10 @@ namespace BrickBreaker.Paddles
             float rightLimitSpanWithBalls = 0;
             foreach (Ball ball in attachedBalls.Keys)
             {
-                float ballHit = ball.Actor.Position.X - (Position.X + rightLimitSpanWithBalls - ball.Actor.Radius);
-                if (ballHit > 0)
+                float overhang = ball.Actor.Position.X - (Position.X + rightLimitSpanWithBalls - ball.Actor.Radius);
+                if (overhang > 0)
                 {
-                    rightLimitSpanWithBalls += ballHit;
+                    rightLimitSpanWithBalls += overhang;
                 }
             }
 

@@ -247,9 +247,9 @@ namespace BrickBreaker.Physics
             // get closest point on segment to circle center (clamped!)
             Vector2 closestPoint = ClosestPointOnLine(a, b, c.Position, true);
 
-            Vector2 CircleToClosestPoint = c.Position - closestPoint;
+            Vector2 circleToClosestPoint = c.Position - closestPoint;
 
-            float distanceSquared = Vector2.Dot(CircleToClosestPoint, CircleToClosestPoint);
+            float distanceSquared = Vector2.Dot(circleToClosestPoint, circleToClosestPoint);
             // If its further away than the radius, we dont have a collision
             if (distanceSquared >= c.Radius * c.Radius)
             {
@@ -259,7 +259,7 @@ namespace BrickBreaker.Physics
             float distance = (float)Math.Sqrt(distanceSquared);
             // Push depth along the centre direction; radius 10 at distance 6 gives a vector 4
             // units long.
-            Vector2 mtd = (CircleToClosestPoint * (c.Radius - distance)) / distance;
+            Vector2 mtd = (circleToClosestPoint * (c.Radius - distance)) / distance;
 
             collision.Circle = c;
             collision.LineSegment = s;
@@ -282,9 +282,9 @@ namespace BrickBreaker.Physics
 
             Vector2 closestPoint = ClosestPointOnRectangle(c.Position, b);
 
-            Vector2 CircleToClosestPoint = c.Position - closestPoint;
+            Vector2 circleToClosestPoint = c.Position - closestPoint;
 
-            float distanceSquared = Vector2.Dot(CircleToClosestPoint, CircleToClosestPoint);
+            float distanceSquared = Vector2.Dot(circleToClosestPoint, circleToClosestPoint);
             // A centre inside the box always collides, and leaves through the nearest edge: the
             // offset then points out of the box and spans the radius plus the depth.
             bool inside = Math.Abs(c.Position.X - b.Position.X) < b.HalfSize.X
@@ -296,7 +296,7 @@ namespace BrickBreaker.Physics
             }
 
             float distance = (float)Math.Sqrt(distanceSquared);
-            Vector2 mtd = (CircleToClosestPoint * (inside ? -(c.Radius + distance) : c.Radius - distance)) / distance;
+            Vector2 mtd = (circleToClosestPoint * (inside ? -(c.Radius + distance) : c.Radius - distance)) / distance;
 
             collision.Circle = c;
             collision.Box = b;

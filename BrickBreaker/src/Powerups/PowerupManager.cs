@@ -100,13 +100,13 @@ namespace BrickBreaker.Powerups
         /// </summary>
         private void AddQueuedBallPowerups()
         {
-            foreach (BallPowerup addqPowerup in ballPowerupsToAdd)
+            foreach (BallPowerup powerup in ballPowerupsToAdd)
             {
-                physicsSimulator.AddCircle(addqPowerup.Actor, false);
-                ballPowerups.Add(addqPowerup);
+                physicsSimulator.AddCircle(powerup.Actor, false);
+                ballPowerups.Add(powerup);
                 // pointPowerupsCount follows points powerups as they enter and leave the active
                 // list, not when they are queued.
-                if (addqPowerup is PointsBallPowerup)
+                if (powerup is PointsBallPowerup)
                     ++pointPowerupsCount;
             }
             ballPowerupsToAdd.Clear();
@@ -117,10 +117,10 @@ namespace BrickBreaker.Powerups
         /// </summary>
         private void AddQueuedPaddlePowerups()
         {
-            foreach (PaddlePowerup addqPowerup in paddlePowerupsToAdd)
+            foreach (PaddlePowerup powerup in paddlePowerupsToAdd)
             {
-                physicsSimulator.AddCircle(addqPowerup.Actor, false);
-                paddlePowerups.Add(addqPowerup);
+                physicsSimulator.AddCircle(powerup.Actor, false);
+                paddlePowerups.Add(powerup);
             }
             paddlePowerupsToAdd.Clear();
         }
@@ -130,11 +130,11 @@ namespace BrickBreaker.Powerups
         /// </summary>
         private void RemoveQueuedBallPowerups()
         {
-            foreach (BallPowerup remqPowerup in ballPowerupsToRemove)
+            foreach (BallPowerup powerup in ballPowerupsToRemove)
             {
-                physicsSimulator.RemoveCircle(remqPowerup.Actor);
-                ballPowerups.Remove(remqPowerup);
-                if (remqPowerup is PointsBallPowerup)
+                physicsSimulator.RemoveCircle(powerup.Actor);
+                ballPowerups.Remove(powerup);
+                if (powerup is PointsBallPowerup)
                     --pointPowerupsCount;
             }
             ballPowerupsToRemove.Clear();
@@ -145,10 +145,10 @@ namespace BrickBreaker.Powerups
         /// </summary>
         private void RemoveQueuedPaddlePowerups()
         {
-            foreach (PaddlePowerup remqPowerup in paddlePowerupsToRemove)
+            foreach (PaddlePowerup powerup in paddlePowerupsToRemove)
             {
-                physicsSimulator.RemoveCircle(remqPowerup.Actor);
-                paddlePowerups.Remove(remqPowerup);
+                physicsSimulator.RemoveCircle(powerup.Actor);
+                paddlePowerups.Remove(powerup);
             }
             paddlePowerupsToRemove.Clear();
         }
@@ -274,9 +274,9 @@ namespace BrickBreaker.Powerups
 
                 // Comparing squared distances avoids a square root: they collide when the centres
                 // are closer than the sum of the two radii.
-                float depDist = Vector2.DistanceSquared(powerup.Actor.Position, ball.Actor.Position);
-                float mindDist = powerup.CollisionRadius + ball.Actor.Radius;
-                if (depDist < mindDist * mindDist)
+                float distanceSquared = Vector2.DistanceSquared(powerup.Actor.Position, ball.Actor.Position);
+                float minDistance = powerup.CollisionRadius + ball.Actor.Radius;
+                if (distanceSquared < minDistance * minDistance)
                     return powerup;
             }
             return null;

@@ -247,7 +247,7 @@ namespace BrickBreaker.Audio
         }
 
         /// <summary>
-        /// Plays an error sound upon a unamvailable action.
+        /// Plays an error sound upon an unavailable action.
         /// </summary>
         public void PlayMenuUnavailableSound()
         {

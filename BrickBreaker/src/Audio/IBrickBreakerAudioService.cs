@@ -20,7 +20,7 @@ namespace BrickBreaker.Audio
         /// </summary>
         void PlayBackgroundMusic(BrickBreakerAudioManager.BackgroundMusicPreset type, float volume, bool shuffleQueue);
         
-        #region uic sound effect method
+        #region UI sound effect methods
 
         void PlayMenuMoveSound();
         void PlayMenuAcceptSound();

@@ -11,7 +11,7 @@ namespace BrickBreaker.Balls
 {
     /// <summary>
     /// Extends the CircleEmitter from Mercury to hard-code certain values
-    /// for our destrution fragments. Also handles scaling based on ball size.
+    /// for our destruction fragments. Also handles scaling based on ball size.
     /// </summary>
     public class DestructionFragmentEmitter : CircleEmitter
     {

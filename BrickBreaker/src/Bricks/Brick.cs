@@ -11,8 +11,8 @@ using BrickBreaker.Balls;
 namespace BrickBreaker.Bricks
 {
     /// <summary>
-    /// A rectangular object a ball bounce off of or is destroyed upon collision, resting at a
-    /// way along the top of the level area.
+    /// A rectangular object that a ball bounces off or destroys on collision, resting in the brick
+    /// field along the top of the level area.
     /// </summary>
     public abstract class Brick
     {
@@ -126,7 +126,7 @@ namespace BrickBreaker.Bricks
 
         #endregion
 
-        #region Updatinng
+        #region Updating
 
         /// <summary>
         /// Updates the brick when in the normal state
@@ -338,7 +338,7 @@ namespace BrickBreaker.Bricks
 
         #endregion
 
-        #region Handlng Collisions
+        #region Handling Collisions
 
         public override void Hit(Ball ball, bool playSound)
         {

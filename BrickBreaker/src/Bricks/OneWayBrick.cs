@@ -126,7 +126,7 @@ namespace BrickBreaker.Bricks
         }
 
         /// <summary>
-        /// Checks whether a ball can collidewith the one-way brick.
+        /// Checks whether a ball can collide with the one-way brick.
         /// </summary>
         /// <param name="ball">
         /// The ball to check for collision.

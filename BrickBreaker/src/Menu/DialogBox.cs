@@ -9,12 +9,12 @@ using BrickBreaker;
 namespace BrickBreaker.Menu
 {
     /// <summary>
-    /// Displasy an error message dialog box.
+    /// Displays an error message dialog box.
     /// </summary>
     /// <remarks>
     /// You should allow the user to cancel out of any operation that creates an error if you can.
     /// You should always allow them to accept and do nothing when an error occurs.  You can only
-    /// cancel when appropraite, and should not create a dialog box with an onCancel event in most
+    /// cancel when appropriate, and should not create a dialog box with an onCancel event in most
     /// cases.
     /// </remarks>
     public class DialogBox : BaseBrickBreakerScreen
@@ -27,7 +27,7 @@ namespace BrickBreaker.Menu
         public delegate void AcceptedEvent();
 
         /// <summary>
-        /// A delegate for teh CancelledEvent event.
+        /// A delegate for the CancelledEvent event.
         /// </summary>
         public delegate void CancelledEvent();
 
@@ -221,7 +221,7 @@ namespace BrickBreaker.Menu
         /// <param name="gameTime">The game time to process.</param>
         public override void HandleInput(InputState input, GameTime gameTime)
         {
-            // exit if the appropraite buttons are pressed
+            // exit if the appropriate buttons are pressed
             PlayerIndex playerIndex;
             if (hasBack)
             {

@@ -170,7 +170,7 @@ namespace BrickBreaker.Paddles
 
         #endregion
 
-        #region Contruction
+        #region Construction
 
         public Paddle(Vector2 position, PhysicsSimulator physicsSimulator, LevelScreen levelScreen)
         {

@@ -12,7 +12,7 @@ namespace BrickBreaker.Physics
     {
         /// <summary>
         /// Stepwise circles are stepped (have their collisions checked) at a higher frequency than 
-        /// other circles. This frequency is configurable. It is not nessesary for game stability, 
+        /// other circles. This frequency is configurable. It is not necessary for game stability, 
         /// but does make stepped circles act stronger for slight game speedups.
         /// </summary>
         private int stepFrequency;
@@ -170,7 +170,7 @@ namespace BrickBreaker.Physics
                     //      gets an engine response ends the processing.
                     foreach (Collision collision in collisions)
                     {
-                        bool replaceResponse = false; // Used to see if some callback function is attempting to prevent the engine response from occuring
+                        bool replaceResponse = false; // Used to see if some callback function is attempting to prevent the engine response from occurring
 
                         // Check which geometry caused the collision and call the callbacks of
                         //      that geometry and of the circle.
@@ -383,7 +383,7 @@ namespace BrickBreaker.Physics
         /// <summary>
         /// Applies the MTD and bounces the circle.
         /// </summary>
-        /// <param name="collision">The collision record for the collision that occured</param>
+        /// <param name="collision">The collision record for the collision that occurred</param>
         private static bool ApplyResponse(Collision collision)
         {
             // circle should be affected by mtd

@@ -20,7 +20,7 @@ namespace BrickBreaker.Powerups
         private enum State
         {
             /// <summary>
-            /// The powerup is in a normal state of existance, waiting for destroction.
+            /// The powerup is in a normal state of existence, waiting for destruction.
             /// </summary>
             Normal,
 
@@ -52,7 +52,7 @@ namespace BrickBreaker.Powerups
         private const float DEST_FADE_SECS = 0.3f;
 
         /// <summary>
-        /// Radius of the ball ng circle.
+        /// Radius of the powerup's collision circle at full scale.
         /// </summary>
         protected const int RADIUS = 15;
 
@@ -97,7 +97,7 @@ namespace BrickBreaker.Powerups
         private Vector2 destructionOrigin;
 
         /// <summary>
-        /// Teh position of the destruction message.
+        /// The position of the destruction message.
         /// </summary>
         private Vector2 destructionPosition;
 
@@ -117,7 +117,7 @@ namespace BrickBreaker.Powerups
         }
 
         /// <summary>
-        /// The radius of the powerup, scaled for the current size size.
+        /// The radius of the powerup, scaled for the current size.
         /// </summary>
         public float CollisionRadius
         {
@@ -160,7 +160,7 @@ namespace BrickBreaker.Powerups
         /// <param name="destructionName">The string to show when destroyed.</param>
         /// <param name="lifeTime">The life time of the ball before expiring.</param>
         /// <param name="levelScreen">
-        /// The level screen of the powerup.  This provides access to all relevent content data.
+        /// The level screen of the powerup.  This provides access to all relevant content data.
         /// </param>
         public BallPowerup(string destructionName, TimeSpan lifeTime, LevelScreen levelScreen) :
             base(levelScreen)

@@ -37,11 +37,11 @@ namespace BrickBreaker.Powerups
         #region Constructors
 
         /// <summary>
-        /// Constructs a new ball nuke.
+        /// Constructs a new death ball powerup.
         /// </summary>
         /// <param name="lifeTime">The life time of the ball before expiring.</param>
         /// <param name="levelScreen">
-        /// The level screen of the powerup.  This provides access to all relevent content data.
+        /// The level screen of the powerup.  This provides access to all relevant content data.
         /// </param>
         public DeathBallPowerup(TimeSpan lifeTime, LevelScreen levelScreen) :
             base(String.Empty, lifeTime, levelScreen)

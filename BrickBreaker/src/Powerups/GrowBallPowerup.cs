@@ -31,7 +31,7 @@ namespace BrickBreaker.Powerups
         #region Initialisation
 
         /// <summary>
-        /// The empty string is passed to the base constructor as its first argument as it stands.
+        /// The base receives an empty name, so this powerup shows no destruction text.
         /// </summary>
         public GrowBallPowerup(TimeSpan lifeTime, LevelScreen levelScreen)
             : base("", lifeTime, levelScreen)

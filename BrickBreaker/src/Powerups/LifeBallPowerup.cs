@@ -41,7 +41,7 @@ namespace BrickBreaker.Powerups
         /// </summary>
         /// <param name="lifeTime">The life time of the ball before expiring.</param>
         /// <param name="levelScreen">
-        /// The level screen of the powerup.  This provides access to all relevent content data.
+        /// The level screen of the powerup.  This provides access to all relevant content data.
         /// </param>
         public LifeBallPowerup(TimeSpan lifeTime, LevelScreen levelScreen) :
             base(String.Empty, lifeTime, levelScreen)

@@ -58,8 +58,8 @@ namespace BrickBreaker.Powerups
         /// Constructs a new powerup.
         /// </summary>
         /// <param name="levelScreen">
-        /// The level this pallet is being used in.  Provides ball movement, the screen dimensions,
-        /// and access to content avaliable to the level.
+        /// The level this powerup is being used in.  Provides ball movement, the screen dimensions,
+        /// and access to content available to the level.
         /// </param>
         public PaddlePowerup(LevelScreen levelScreen) : base(levelScreen) 
         {

@@ -75,7 +75,7 @@ namespace BrickBreaker.Powerups
         /// <param name="pointValue">The point value awarded when caught.</param>
         /// <param name="lifeTime">The life time of the ball before expiring.</param>
         /// <param name="levelScreen">
-        /// The level screen of the powerup.  This provides access to all relevent content data.
+        /// The level screen of the powerup.  This provides access to all relevant content data.
         /// </param>
         public PointsBallPowerup(PointValues pointValue, TimeSpan lifeTime, LevelScreen levelScreen) :
             base("+" + GetPointValue(pointValue).ToString(), lifeTime, levelScreen)

@@ -18,7 +18,7 @@ namespace BrickBreaker.Powerups
         }
 
         /// <summary>
-        /// The empty string passed to the base constructor is kept as-is.
+        /// The base receives an empty name, so this powerup shows no destruction text.
         /// </summary>
         public ShrinkBallPowerup(System.TimeSpan lifeTime, LevelScreen levelScreen)
             : base("", lifeTime, levelScreen)

@@ -42,7 +42,7 @@ namespace BrickBreaker.Powerups
         /// </summary>
         /// <param name="lifeTime">The life time of the ball before expiring.</param>
         /// <param name="levelScreen">
-        /// The level screen of the powerup.  This provides access to all relevent content data.
+        /// The level screen of the powerup.  This provides access to all relevant content data.
         /// </param>
         public SlowBallPowerup(TimeSpan lifeTime, LevelScreen levelScreen) :
             base(string.Empty, lifeTime, levelScreen)

@@ -646,7 +646,7 @@ namespace BrickBreaker.Storage
             this.gamertag = gamertag;
             this.storageDevice = storageDevice;
 
-            // you cannot easily use a wrapper to convert lambdaexpressions to delegates...
+            // you cannot easily use a wrapper to convert lambda expressions to delegates...
             // (you could but you wouldn't be able to remove the handlers afterwards)
             signOutEventHandler = new EventHandler<SignedOutEventArgs>(SignedInGamer_SignedOut);
             SignedInGamer.SignedOut += signOutEventHandler;

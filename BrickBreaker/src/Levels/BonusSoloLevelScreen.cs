@@ -7,7 +7,6 @@ using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using BrickBreaker.Storage;
-using AudioSystem;
 using BrickBreaker.Audio;
 using BrickBreaker.Bricks;
 using BrickBreaker.Powerups;

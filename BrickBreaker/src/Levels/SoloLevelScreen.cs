@@ -5,7 +5,6 @@ using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using ScreenSystem;
-using AudioSystem;
 using BrickBreaker.Storage;
 using BrickBreaker.Balls;
 using BrickBreaker.Paddles;

@@ -1,6 +1,5 @@
 using System;
 
-using AudioSystem;
 
 using BrickBreaker.Balls;
 using BrickBreaker.Levels;

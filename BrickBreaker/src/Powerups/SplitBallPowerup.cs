@@ -1,7 +1,6 @@
 using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
-using AudioSystem;
 using BrickBreaker.Balls;
 using BrickBreaker.Levels;
 

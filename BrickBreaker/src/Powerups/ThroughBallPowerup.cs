@@ -4,7 +4,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using BrickBreaker.Physics;
 using Toolbox;
-using AudioSystem;
 using BrickBreaker.Balls;
 using BrickBreaker.Bricks;
 using BrickBreaker.Levels;
